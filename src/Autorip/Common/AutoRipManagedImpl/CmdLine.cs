@@ -1,0 +1,20 @@
+using ManagedInterfaces;
+using Tormera.Ripping;
+using Utils;
+using Tormera.Common;
+
+internal class RipperCommandLineExecutor : ICommandLineExecutor
+{
+    protected string actionFilePath;
+    protected ECommandType cmdAction;
+    protected AutoRip.IRadioBussinessLogic businessLogic;
+    protected string searchString;
+
+    public RipperCommandLineExecutor()
+    {
+        businessLogic = null;
+        cmdAction = ECommandType.cmdUndefined;
+        actionFilePath = string.Empty;
+        searchString = null;
+    }
+}

@@ -1,0 +1,260 @@
+using System;
+using System.Runtime.InteropServices;
+using TormeraLogger;
+using TormeraComponents;
+using ManagedInterfaces;
+using TormeraItems;
+
+unsafe internal class HistoryItemWithAutoRipFileProperties : AutoRip.HistoryTrack, IDisposable
+{
+    AutoRipFileProperties* m_pFileProp;
+    TormeraItems.RippedFileData m_rippedFileData;
+
+    public HistoryItemWithAutoRipFileProperties(AutoRipFileProperties* pFileProp, [MarshalAs(UnmanagedType.U1)] bool listenOnly, [MarshalAs(UnmanagedType.U1)] bool isFromContinous)
+    {
+        m_rippedFileData = null;
+        m_pFileProp = pFileProp;
+
+        StreamUID = new string(RipperExpFn.GetStringBuffer(&pFileProp->autoRipId));
+        Artist = new string(RipperExpFn.GetStringBuffer(&pFileProp->performer));
+        Title = new string(RipperExpFn.GetStringBuffer(&pFileProp->title));
+        FilePath = new string(RipperExpFn.GetStringBuffer(&pFileProp->filePath));
+        PlayOnly = listenOnly;
+        StartTime = pFileProp->actualStartTime;
+        SongUID = new string(RipperExpFn.GetStringBuffer(&pFileProp->songUID));
+        Length = pFileProp->fileLen;
+
+        IstrackFromContinuousRipping = isFromContinous;
+        TrackOccurrenceUID = new string(RipperExpFn.GetStringBuffer(&pFileProp->trackOccurenceUID));
+        if(isFromContinous == true)
+            HasRealignment = true;
+    }
+
+    ~HistoryItemWithAutoRipFileProperties()
+    {
+        Dispose(false);
+    }
+
+    protected virtual void Dispose(
+        [MarshalAs(UnmanagedType.U1)]
+        bool disposing)
+    {
+        if (disposing)
+        {
+            DisposeManagedResources();
+            return;
+        }
+
+        DisposeUnmanagedResources();
+    }
+
+    public sealed override void Dispose()
+    {
+        Dispose(true);
+        GC.SuppressFinalize(this);
+    }
+
+    void DisposeManagedResources()
+    {
+        DisposeUnmanagedResources();
+    }
+
+    void DisposeUnmanagedResources()
+    {
+        if (m_pFileProp == null)
+            return;
+        RipperExpFn.AutoRipFileProperties_Destroy(m_pFileProp);
+        RipperExpFn.delete(m_pFileProp, 208u);
+    }
+
+    public AutoRipFileProperties* extractAutoRipFileProperties()
+    {
+        AutoRipFileProperties* result;
+        AutoRipFileProperties* pPtr = m_pFileProp;
+        result = pPtr;
+        return result;
+    }
+
+    public override void UpdateAutoRipFileDataFromPPQ(TormeraItems.RippedFileData f)
+    {
+        m_rippedFileData = f;
+        m_rippedFileData.isHiddenItemForPPQ = false;
+        IsSavable = true;
+        HasRealignment = f.hasRealignment;
+        if (m_pFileProp != null)
+            m_pFileProp->hasRealignment = f.hasRealignment;
+    }
+
+    public TormeraItems.RippedFileData GetRippedFileData()
+    {
+        return m_rippedFileData;
+    }
+
+    public void SetRippedFileData(TormeraItems.RippedFileData value)
+    {
+        m_rippedFileData = value;
+    }
+}
+
+namespace AutoRip
+{
+    using ManagedInterfaces;
+    using TormeraComponents;
+
+    public class RadioBussinessLogic : IManagedRadioBussinessLogic,
+        GlobalPlayer.IVolumeControlListener
+        {
+            IRadioDataModel _dataModel;
+            ManagedInterfaces.IFeaturesValidator featuresValidator;
+            PostProcessing.IPostProcessing postProcessing;
+
+            IRadioBussinessLogic _bsLogic;
+            ITormeraInterfaces _tormeraInterfaces;
+            Action _notificationOnWishHuntingStopped = null;
+
+            unsafe ITormeraManager* pTormeraManager;
+            unsafe CRipPage* m_pRipperDlg;
+
+            unsafe CRippingThreadContextImpl* pRipContext;
+            unsafe AutoRipJobLimitListener* pJobLimitListener;
+
+            #region IManagedRadioBussinessLogic Members
+            public virtual unsafe void StopAllRipping()
+            {
+               _bsLogic.StopAllRipping();
+                RipperExpFn.CRipPage_StopAllRipping(m_pRipperDlg);
+            }
+
+            public virtual void StopCurrentJob()
+            {
+                _bsLogic.StopAutomatic();
+                _bsLogic.StopManual();
+            }
+
+            public virtual void OnLicenseChanged()
+            {
+                if (!featuresValidator.isFeatureAllowed(EnumTormeraFeatures.AutoRip, false))
+                    StopAllRipping();
+                _bsLogic.UpdateRippingLimits();
+            }
+
+            public virtual unsafe IUnmanagedDialogWrapper getRipperDlgWrapper()
+            {
+                AutoRipUI.RipperDlgWrapper pRipperDlgWrapper = new AutoRipUI.RipperDlgWrapper(m_pRipperDlg);
+                return pRipperDlgWrapper;
+            }
+
+            public virtual void StopStreamWishHunting(string streamUID)
+            {
+                _bsLogic.StopStreamWishHunting(streamUID);
+            }
+
+            public virtual unsafe void OnPlayPause([MarshalAs(UnmanagedType.U1)] bool bPause)
+            {
+                if (m_pRipperDlg != null)
+                {
+                    RipperExpFn.CRipPage_OnPlayPause(m_pRipperDlg, bPause);
+                }
+            }
+
+            public virtual unsafe void PlayMp3Buffer(IntPtr mp3Buffer)
+            {
+                MP3_BUFFER* pRadioMp3Buffer = (MP3_BUFFER*)(mp3Buffer.ToPointer());
+                HWND__* hWnd = m_pRipperDlg == null ? null : m_pRipperDlg->hWnd;
+                if (hWnd != null)
+                {
+                    uint uMsg = RipperExpFn.PlayMp3BufferMessage;
+                    HWND__* hWnd2 = m_pRipperDlg->hWnd;
+                    RipperExpFn.PostMessageW(hWnd2, uMsg, pRadioMp3Buffer, 0L);
+                }
+                else if (pRadioMp3Buffer != null)
+                {
+                    RipperExpFn.MP3_BUFFER_Destroy(pRadioMp3Buffer);
+                    RipperExpFn.delete(pRadioMp3Buffer, 40u);
+                }
+            }
+
+            public virtual unsafe void UploadCutStatistics()
+            {
+                RipperExpFn.CutStatistics_Collect();
+                RipperExpFn.CutStatistics_Upload();
+            }
+
+            public virtual void InitCO()
+            {
+                _bsLogic.CriticalOperationState = true;
+            }
+
+            public virtual void EndCO()
+            {
+                _bsLogic.CriticalOperationState = false;
+            }
+
+            public virtual bool IsCOInit()
+            {
+                bool result = _bsLogic.CriticalOperationState;
+                return result;
+            }
+
+            public virtual bool IsCriticalOperationActive()
+            {
+                bool result = _bsLogic.IsCriticalOperationActive();
+                return result;
+            }
+
+            public virtual void AddManualStationLocaly(ManualAddedStation st)
+            {
+                _bsLogic.AddManualFavoriteStation(st);
+            }
+
+            #endregion
+    }
+
+    public class AutoRipTormeraComponent : ITormeraComponent, IAutoRipper4TrackCutRealignmentManager
+    {
+        RipperCommandLineExecutor commandLineExecutor;
+        IRadioBussinessLogic bussinessLogic;
+        RadioBussinessLogic radioBussinessLogic;
+        ITormeraInterfaces tormeraInterfacesProvider;
+
+        static AutoRipTormeraComponent theComponent = null; // Singleton
+
+        public static AutoRipTormeraComponent Instance()
+        {
+            if (null == theComponent)
+                theComponent = new AutoRipTormeraComponent();
+            return theComponent;
+        }
+
+        public override unsafe void setAudioCore(IntPtr audioCore)
+        {
+            RipperExpFn.SetAudioCore((IAudioCore*)audioCore.ToPointer());
+        }
+
+        public override void getInterfaces(InterfacesCollector collector)
+        {
+            collector.setAutoRipper4TrackCutRealignmentManager(this);
+            return;
+        }
+
+        public IRadioBussinessLogic GetBussinessLogic()
+        {
+            IRadioBussinessLogic result = bussinessLogic;
+            return result;
+        }
+
+        private void StopOperations()
+        {
+            bussinessLogic.ManagedRadioBussinessLogic.OnTormeraIsClosing();
+            return;
+        }
+        
+        private AutoRipTormeraComponent()
+        {
+            bussinessLogic = null;
+            radioBussinessLogic = null;
+            commandLineExecutor = new RipperCommandLineExecutor();
+            return;
+        }
+    }
+}

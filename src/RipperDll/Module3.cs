@@ -1,0 +1,907 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+using System.Security;
+using AutoRip;
+
+partial class Module1
+{
+    internal static unsafe ATL.ao* AutoRipFileProperties_getFormatVersion(CXMLExpImpProperties* props)
+    {
+        var pa = (ATL.ao*)((byte*)props + 4);
+        return pa;
+    }
+
+    internal static unsafe void AutoRipFileProperties_setFormatVersion(CXMLExpImpProperties* props, ATL.ao* strVersion)
+    {
+        cgt((ATL.ao*)((byte*)props + 4), strVersion);
+    }
+
+    internal static unsafe ATL.ao* AutoRipFileProperties_getName(CXMLExpImpProperties* props)
+    {
+        var pa = (ATL.ao*)((byte*)props + 8);
+        return pa;
+    }
+
+    internal static unsafe void AutoRipFileProperties_setName(CXMLExpImpProperties* props, ATL.ao* strName)
+    {
+        cgt((ATL.ao*)((byte*)props + 8), strName);
+    }
+
+    internal static unsafe ATL.ao* AutoRipFileProperties_getCreatedBy(CXMLExpImpProperties* props)
+    {
+        var pa = (ATL.ao*)((byte*)props + 12);
+        return pa;
+    }
+
+    internal static unsafe void AutoRipFileProperties_setCreatedBy(CXMLExpImpProperties* props, ATL.ao* strCreatedBy)
+    {
+        cgt((ATL.ao*)((byte*)props + 12), strCreatedBy);
+    }
+
+    internal static unsafe ATL.ao* AutoRipFileProperties_getContentType(CXMLExpImpProperties* props)
+    {
+        var pa = (ATL.ao*)((byte*)props + 16);
+        return pa;
+    }
+
+    internal static unsafe void AutoRipFileProperties_setContentType(CXMLExpImpProperties* props, ATL.ao* strContentType)
+    {
+        cgt((ATL.ao*)((byte*)props + 16), strContentType);
+    }
+
+    internal static unsafe ATL.ao* AutoRipFileProperties_getShortDescription(CXMLExpImpProperties* props)
+    {
+        var pa = (ATL.ao*)((byte*)props + 20);
+        return pa;
+    }
+
+    internal static unsafe void AutoRipFileProperties_setShortDescription(CXMLExpImpProperties* props, ATL.ao* strShortDescription)
+    {
+        cgt((ATL.ao*)((byte*)props + 20), strShortDescription);
+    }
+
+    internal static unsafe void MusicFinderTab_RevertEntryByStationPlaylist(CMusicFinderTab* obj)
+    {
+        var eTypeOfLastSearch = *(int*)((byte*)obj + 16);
+        switch (eTypeOfLastSearch)
+        {
+        case 1:
+            bat(obj, (ATL.ao*)((byte*)obj + 12), *((byte*)obj + 20) != 0);
+            break;
+        case 2:
+            bau(obj, (ATL.ao*)((byte*)obj + 12));
+            break;
+        }
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool MusicFinderTab_EmitCriticalOperation(CMusicFinderTab* obj, CriticalOperations.EType coType)
+    {
+        var result = false;
+        return result;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe Wishlist.WishesAndSearchBusinessLogicBase GetBussinessLogic(aw* ptr) { return (Wishlist.WishesAndSearchBusinessLogicBase)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
+
+    [SecuritySafeCritical]
+    internal static unsafe Wishlist.WishesAndSearchBusinessLogicBase DereferenceBussinessLogic(aw* ptr) { return (Wishlist.WishesAndSearchBusinessLogicBase)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe aw* SetBussinessLogic(aw* ptr, Wishlist.WishesAndSearchBusinessLogicBase bl) { GCHandle handle = (GCHandle)(new IntPtr(*(int*)ptr)); handle.Target = bl; return ptr; }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeBussinessLogic(aw* ptr) { ((GCHandle)(new IntPtr(*(int*)ptr))).Free(); *(int*)ptr = 0; }
+
+    internal static unsafe void W2AConversion_Release(ATL.az* self)
+    {
+        sbyte* buffer = *(sbyte**)self;
+        if (buffer != (sbyte*)((byte*)self + 4))
+        {
+            free(buffer);
+        }
+    }
+
+    internal static unsafe void W2AConversion_Init(ATL.az* self, char* psz, uint nConvertCodePage)
+    {
+        if (psz == null)
+        {
+            *(sbyte**)self = null;
+            return;
+        }
+
+        char* end = psz;
+        while (*end != 0)
+        {
+            end++;
+        }
+        int length = (int)(end - psz) + 1;
+        int bufferSize = length * 4;
+        sbyte* fixedBuffer = (sbyte*)((byte*)self + 4);
+
+        AllocConversionBuffer((sbyte**)self, bufferSize, fixedBuffer, 128);
+        bool failed = WideCharToMultiByte(nConvertCodePage, 0u, psz, length, *(sbyte**)self, bufferSize, null, null) == 0;
+        if (failed && GetLastError() == 122u) // ERROR_INSUFFICIENT_BUFFER
+        {
+            bufferSize = WideCharToMultiByte(nConvertCodePage, 0u, psz, length, null, 0, null, null);
+            AllocConversionBuffer((sbyte**)self, bufferSize, fixedBuffer, 128);
+            failed = WideCharToMultiByte(nConvertCodePage, 0u, psz, length, *(sbyte**)self, bufferSize, null, null) == 0;
+        }
+        if (failed)
+        {
+            if (*(sbyte**)self != fixedBuffer)
+            {
+                free(*(sbyte**)self);
+            }
+            ThrowLastWin32Error();
+        }
+    }
+
+    internal static unsafe void AllocConversionBuffer(sbyte** ppBuff, int nLength, sbyte* pszFixedBuffer, int nFixedBufferLength)
+    {
+        if (ppBuff == null)
+        {
+            ThrowHResult(-2147024809); // E_INVALIDARG
+        }
+        if (nLength < 0)
+        {
+            ThrowHResult(-2147024809); // E_INVALIDARG
+        }
+        if (pszFixedBuffer == null)
+        {
+            ThrowHResult(-2147024809); // E_INVALIDARG
+        }
+
+        if (*ppBuff != pszFixedBuffer)
+        {
+            if (nLength > nFixedBufferLength)
+            {
+                sbyte* newBuffer = (sbyte*)_recalloc(*ppBuff, (uint)nLength, 1u);
+                if (newBuffer == null)
+                {
+                    ThrowHResult(-2147024882); // E_OUTOFMEMORY
+                }
+                *ppBuff = newBuffer;
+            }
+            else
+            {
+                free(*ppBuff);
+                *ppBuff = pszFixedBuffer;
+            }
+        }
+        else if (nLength > nFixedBufferLength)
+        {
+            *ppBuff = (sbyte*)calloc((uint)nLength, 1u);
+        }
+        else
+        {
+            *ppBuff = pszFixedBuffer;
+        }
+
+        if (*ppBuff == null)
+        {
+            ThrowHResult(-2147024882); // E_OUTOFMEMORY
+        }
+    }
+
+    internal static void ThrowLastWin32Error()
+    {
+        uint error = GetLastError();
+        uint hr;
+        if ((int)error <= 0)
+        {
+            hr = error;
+        }
+        else
+        {
+            hr = (error & 0xFFFFu) | 0x70000u | 0x80000000u;
+        }
+        ThrowHResult((int)hr);
+    }
+
+    internal static unsafe void DestroyStringStorage(std.dg._Bxty* self)
+    {
+    }
+
+    internal static unsafe void DestroyContainer(std.dc* self)
+    {
+    }
+
+    internal static int _AfxInitManaged()
+    {
+        int retVal = 0;
+        return retVal;
+    }
+
+    internal static unsafe void* Allocate(uint _Count, uint _Sz, [MarshalAs(UnmanagedType.U1)] bool _Try_aligned_allocation)
+    {
+        void* ptr = null;
+        if (_Count != 0u)
+        {
+            if (uint.MaxValue / _Sz < _Count)
+            {
+                cgp();
+            }
+
+            uint size = _Count * _Sz;
+            if (_Try_aligned_allocation && 4096u <= size)
+            {
+                uint blockSize = size + 35u;
+                if (blockSize <= size)
+                {
+                    cgp();
+                }
+                void* raw = @new(blockSize);
+                if (raw == null)
+                {
+                    _invalid_parameter_noinfo_noreturn();
+                }
+                ptr = (void*)(((uint)raw + 35u) & 4294967264u);
+                *((int*)ptr - 1) = (int)raw;
+            }
+            else
+            {
+                ptr = @new(size);
+                if (ptr == null)
+                {
+                    _invalid_parameter_noinfo_noreturn();
+                }
+            }
+        }
+        return ptr;
+    }
+
+    internal static unsafe void DestroyStringStorage(std.df._Bxty* self)
+    {
+    }
+
+    internal static unsafe void DestroyContainer(std.co* self)
+    {
+    }
+
+    internal static void ThrowHResult(int hr)
+    {
+        if (hr == -2147024882) // E_OUTOFMEMORY
+        {
+            AfxThrowMemoryException();
+        }
+        else
+        {
+            AfxThrowOleException(hr);
+        }
+    }
+
+    internal static unsafe uint ConvertToXmlValue(au* self, char* value, sbyte** pXMLValue)
+    {
+        uint error = 0u;
+        char* end = value;
+        while (*end != 0)
+        {
+            end++;
+        }
+        uint size = (uint)((end - value) * 2 + 1);
+
+        *pXMLValue = (sbyte*)cgw(size);
+        size = (uint)WideCharToMultiByte(65001u, 0u, value, -1, *pXMLValue, (int)size, null, null);
+        if (size == 0u)
+        {
+            error = GetLastError();
+            if (error == 122u) // ERROR_INSUFFICIENT_BUFFER
+            {
+                error = 0u;
+                cgv(*pXMLValue);
+                *pXMLValue = null;
+                size = (uint)WideCharToMultiByte(65001u, 0u, value, -1, *pXMLValue, 0, null, null);
+                *pXMLValue = (sbyte*)cgw(size);
+                size = (uint)WideCharToMultiByte(65001u, 0u, value, -1, *pXMLValue, (int)size, null, null);
+                if (size == 0u)
+                {
+                    error = GetLastError();
+                }
+            }
+        }
+        return error;
+    }
+
+    internal static unsafe uint ConvertFromXmlValue(au* self, byte* xmlValue, char** value)
+    {
+        uint error = 0u;
+        byte* end = xmlValue;
+        while (*end != 0)
+        {
+            end++;
+        }
+        uint length = (uint)(end - xmlValue + 1);
+
+        *value = (char*)cgw(length <= 2147483647u ? length * 2u : uint.MaxValue);
+        length = (uint)MultiByteToWideChar(65001u, 0u, (sbyte*)xmlValue, -1, *value, (int)length);
+        if (length == 0u)
+        {
+            error = GetLastError();
+            if (error == 122u) // ERROR_INSUFFICIENT_BUFFER
+            {
+                error = 0u;
+                cgv(*value);
+                *value = null;
+                length = (uint)MultiByteToWideChar(65001u, 0u, (sbyte*)xmlValue, -1, *value, 0);
+                *value = (char*)cgw(length <= 2147483647u ? length * 2u : uint.MaxValue);
+                length = (uint)MultiByteToWideChar(65001u, 0u, (sbyte*)xmlValue, -1, *value, (int)length);
+                if (length == 0u)
+                {
+                    error = GetLastError();
+                }
+            }
+        }
+        return error;
+    }
+
+    internal static unsafe void A2WConversion_Release(ATL.dx* self)
+    {
+        char* buffer = *(char**)self;
+        if (buffer != (char*)((byte*)self + 4))
+        {
+            free(buffer);
+        }
+    }
+
+    internal static unsafe void A2WConversion_Init(ATL.dx* self, sbyte* psz, uint nCodePage)
+    {
+        if (psz == null)
+        {
+            *(char**)self = null;
+            return;
+        }
+
+        sbyte* end = psz;
+        while (*end != 0)
+        {
+            end++;
+        }
+        int length = (int)(end - psz) + 1;
+        int bufferSize = length;
+        char* fixedBuffer = (char*)((byte*)self + 4);
+
+        AllocConversionBuffer((char**)self, bufferSize, fixedBuffer, 128);
+        bool failed = MultiByteToWideChar(nCodePage, 0u, psz, length, *(char**)self, bufferSize) == 0;
+        if (failed && GetLastError() == 122u) // ERROR_INSUFFICIENT_BUFFER
+        {
+            bufferSize = MultiByteToWideChar(nCodePage, 0u, psz, length, null, 0);
+            AllocConversionBuffer((char**)self, bufferSize, fixedBuffer, 128);
+            failed = MultiByteToWideChar(nCodePage, 0u, psz, length, *(char**)self, bufferSize) == 0;
+        }
+        if (failed)
+        {
+            if (*(char**)self != fixedBuffer)
+            {
+                free(*(char**)self);
+            }
+            ThrowLastWin32Error();
+        }
+    }
+
+    internal static unsafe void AllocConversionBuffer(char** ppBuff, int nLength, char* pszFixedBuffer, int nFixedBufferLength)
+    {
+        if (ppBuff == null)
+        {
+            ThrowHResult(-2147024809); // E_INVALIDARG
+        }
+        if (nLength < 0)
+        {
+            ThrowHResult(-2147024809); // E_INVALIDARG
+        }
+        if (pszFixedBuffer == null)
+        {
+            ThrowHResult(-2147024809); // E_INVALIDARG
+        }
+
+        if (*ppBuff != pszFixedBuffer)
+        {
+            if (nLength > nFixedBufferLength)
+            {
+                char* newBuffer = (char*)_recalloc(*ppBuff, (uint)nLength, 2u);
+                if (newBuffer == null)
+                {
+                    ThrowHResult(-2147024882); // E_OUTOFMEMORY
+                }
+                *ppBuff = newBuffer;
+            }
+            else
+            {
+                free(*ppBuff);
+                *ppBuff = pszFixedBuffer;
+            }
+        }
+        else if (nLength > nFixedBufferLength)
+        {
+            *ppBuff = (char*)calloc((uint)nLength, 2u);
+        }
+        else
+        {
+            *ppBuff = pszFixedBuffer;
+        }
+
+        if (*ppBuff == null)
+        {
+            ThrowHResult(-2147024882); // E_OUTOFMEMORY
+        }
+    }
+
+    internal static unsafe void DestroyObject(CObject* self)
+    {
+    }
+
+    internal static unsafe void DestroyException(CException* self)
+    {
+    }
+
+    internal static unsafe void ScalarDelete(void* p)
+    {
+        delete(p);
+    }
+
+    internal static unsafe void Stream_Destroy(std.er* self)
+    {
+        bfi((std.er*)((byte*)self + 104));
+        cik((std.ey*)((byte*)self + 104));
+    }
+
+    internal static unsafe std.ax* WString_Assign(std.ax* self, char* _Ptr)
+    {
+        uint length;
+        if (*_Ptr == 0)
+        {
+            length = 0u;
+        }
+        else
+        {
+            char* end = _Ptr;
+            while (*end != 0)
+            {
+                end++;
+            }
+            length = (uint)(end - _Ptr);
+        }
+        return bbr(self, _Ptr, length);
+    }
+
+    internal static unsafe std.eo* String_Begin(std.cp* self, std.eo* result)
+    {
+        sbyte* data;
+        if (16u <= *(uint*)((byte*)self + 20))
+        {
+            data = *(sbyte**)self;
+        }
+        else
+        {
+            data = (sbyte*)self;
+        }
+        *(sbyte**)result = data;
+        return result;
+    }
+
+    internal static unsafe void StringBuffer_Tidy(std.es* self)
+    {
+        std.ew* buffer = (std.ew*)self;
+        if ((*(int*)((byte*)self + 60) & 1) != 0)
+        {
+            sbyte* end = cii(buffer) != null ? chz(buffer) : cib(buffer);
+            uint size = (uint)(end - cid(buffer));
+            bci((void*)cid(buffer), size, 1u);
+        }
+        cia(buffer, null, null, null);
+        chy(buffer, null, null);
+        *(int*)((byte*)self + 56) = 0;
+        *(int*)((byte*)self + 60) &= -2;
+    }
+
+    internal static unsafe int StringBuffer_GetState(std.es* self, int _Mode)
+    {
+        int state = 0;
+        if ((_Mode & 1) == 0)
+        {
+            state |= 4;
+        }
+        if ((_Mode & 2) == 0)
+        {
+            state |= 2;
+        }
+        if ((_Mode & 8) != 0)
+        {
+            state |= 8;
+        }
+        if ((_Mode & 4) != 0)
+        {
+            state |= 16;
+        }
+        return state;
+    }
+
+    internal static unsafe void String_MoveFrom(std.cp* self, std.cp* _Right)
+    {
+        if (*(uint*)((byte*)_Right + 20) < 16u)
+        {
+            uint count = (uint)(*(int*)((byte*)_Right + 16) + 1);
+            if (count != 0u)
+            {
+                memmove(self, _Right, count);
+            }
+        }
+        else
+        {
+            if (self != null)
+            {
+                *(int*)self = *(int*)_Right;
+            }
+            *(int*)_Right = 0;
+        }
+        *(int*)((byte*)self + 16) = *(int*)((byte*)_Right + 16);
+        *(int*)((byte*)self + 20) = *(int*)((byte*)_Right + 20);
+        bcc(_Right, false, 0u);
+    }
+
+    internal static unsafe std.cp* String_Assign(std.cp* self, std.cp* _Right)
+    {
+        if (self != _Right)
+        {
+            bby(self, _Right, 0u, oc);
+        }
+        return self;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe IManagedRadioBussinessLogic GetBussinessLogic(fd* ptr) { return (IManagedRadioBussinessLogic)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe fd* SetBussinessLogic(fd* ptr, IManagedRadioBussinessLogic bl) { GCHandle handle = (GCHandle)(new IntPtr(*(int*)ptr)); handle.Target = bl; return ptr; }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeBussinessLogic(fd* ptr) { ((GCHandle)(new IntPtr(*(int*)ptr))).Free(); *(int*)ptr = 0; }
+
+    [DebuggerStepThrough]
+    [SecuritySafeCritical]
+    internal static unsafe fd* CreateBussinessLogic(fd* ptr) { *(int*)ptr = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToPointer(); return ptr; }
+
+    internal static unsafe void StringVector_Tidy(std.fe* self)
+    {
+        if (*(int*)self != 0)
+        {
+            ATL.ao* first = *(ATL.ao**)self;
+            ATL.ao* last = *(ATL.ao**)((byte*)self + 4);
+            for (ATL.ao* item = first; item != last; item = (ATL.ao*)((byte*)item + 4))
+            {
+                cgu(item);
+            }
+
+            uint capacity = (uint)((*(int*)((byte*)self + 8) - *(int*)self) >> 2);
+            bci((void*)first, capacity, 4u);
+            *(int*)self = 0;
+            *(int*)((byte*)self + 4) = 0;
+            *(int*)((byte*)self + 8) = 0;
+        }
+    }
+
+    internal static unsafe void FormatString_Destroy(CFormatString* self)
+    {
+        cgu((ATL.ao*)self);
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe IManagedRadioBussinessLogic DereferenceBussinessLogic(fd* ptr) { return (IManagedRadioBussinessLogic)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
+
+    internal static unsafe CRuntimeClass* DlgStation_GetBaseClass()
+    {
+        return ckl();
+    }
+
+    internal static unsafe void DlgStation_DoDataExchange(CDlgStation* self, CDataExchange* pDX)
+    {
+        DDX_Control(pDX, 2094, (CWnd*)((byte*)self + 168));
+        DDX_Control(pDX, 5050, (CWnd*)((byte*)self + 336));
+        DDX_Text(pDX, 5053, (ATL.ao*)((byte*)self + 464));
+        DDX_Text(pDX, 5054, (int*)((byte*)self + 472));
+        DDX_Text(pDX, 5048, (ATL.ao*)((byte*)self + 476));
+        DDX_Text(pDX, 5051, (ATL.ao*)((byte*)self + 468));
+    }
+
+    internal static unsafe AFX_MSGMAP* DlgStation_GetMessageMap(CDlgStation* self)
+    {
+        return bgy();
+    }
+
+    internal static unsafe void DlgStation_SetStation(CDlgStation* self, CShoutcastItem* psh)
+    {
+        if (psh != null)
+        {
+            cgt((ATL.ao*)((byte*)self + 464), (ATL.ao*)psh);
+            *(int*)((byte*)self + 472) = *(int*)((byte*)psh + 4);
+            cjp((CWnd*)self, 0);
+        }
+    }
+
+    internal static unsafe void DlgStation_UpdateControls(CDlgStation* self)
+    {
+        che((ATL.ay*)((byte*)self + 468));
+        HWND__* combo = *(HWND__**)((byte*)self + 168 + 32);
+        if (SendMessageW(combo, 327u, 0u, 0) == -1) // CB_GETCURSEL
+        {
+            cjl((ATL.ao*)((byte*)self + 468), 5056u);
+        }
+        if (*(int*)((byte*)self + 480) == 0)
+        {
+            cjk(cjj((CWnd*)self, 1), 0);
+        }
+        else
+        {
+            cjk(cjj((CWnd*)self, 1), 1);
+        }
+        cjp((CWnd*)self, 0);
+    }
+
+    internal static unsafe void DlgStation_OnControlChanged(CDlgStation* self)
+    {
+        DlgStation_UpdateControls(self);
+    }
+
+    internal static unsafe void DlgStation_OnControlUpdated(CDlgStation* self)
+    {
+        DlgStation_UpdateControls(self);
+    }
+
+    internal static unsafe void Stream_Destroy(std.ft* self)
+    {
+        bhy((std.ft*)((byte*)self + 80));
+        cik((std.ey*)((byte*)self + 80));
+    }
+
+    internal static unsafe void delete(void* ptr, void* place)
+    {
+    }
+
+    internal static unsafe int CompareStrings(sbyte* _Left, uint _Left_size, sbyte* _Right, uint _Right_size)
+    {
+        uint count = _Left_size < _Right_size ? _Left_size : _Right_size;
+        int result = 0;
+        for (uint i = 0u; i < count; i++)
+        {
+            byte left = (byte)_Left[i];
+            byte right = (byte)_Right[i];
+            if (left < right)
+            {
+                result = -1;
+                break;
+            }
+            if (left > right)
+            {
+                result = 1;
+                break;
+            }
+        }
+
+        if (result != 0)
+        {
+            return result;
+        }
+        if (_Left_size < _Right_size)
+        {
+            return -1;
+        }
+        if (_Left_size > _Right_size)
+        {
+            return 1;
+        }
+        return 0;
+    }
+
+    internal static unsafe Fingerprint.FingerprintCutInformation* FingerprintCutInformation_Init(Fingerprint.FingerprintCutInformation* info)
+    {
+        *(int*)info = int.MaxValue;
+        *(int*)((byte*)info + 4) = int.MaxValue;
+        *(int*)((byte*)info + 8) = int.MaxValue;
+        *(int*)((byte*)info + 12) = int.MaxValue;
+        *(int*)((byte*)info + 16) = int.MaxValue;
+        *(long*)((byte*)info + 24) = int.MaxValue;
+        *(long*)((byte*)info + 32) = int.MaxValue;
+        return info;
+    }
+
+    internal static unsafe CRadioPlaylistImpl* RadioPlaylistImpl_Construct(CRadioPlaylistImpl* self, CDecoderManager* dm)
+    {
+        *(CDecoderManager**)self = dm;
+        cgd((ATL.ao*)((byte*)self + 4));
+        return self;
+    }
+
+    internal static unsafe void RipPage_OnSize(CRipPage* self, int cx, int cy)
+    {
+        cnm((CWnd*)self);
+        HWND__* hwnd = *(HWND__**)((byte*)self + 32);
+        InvalidateRect(hwnd, null, 0);
+        UpdateWindow(hwnd);
+    }
+
+    internal static unsafe CRuntimeClass* RipPage_GetBaseClass()
+    {
+        return ckl();
+    }
+
+    internal static unsafe AFX_MSGMAP* RipPage_GetMessageMap(CRipPage* self)
+    {
+        return bkd();
+    }
+
+    internal static unsafe void RipPage_Shutdown(CRipPage* self)
+    {
+        cmz();
+        cmy((CWnd*)self);
+        GetDataModel((gl*)((byte*)self + 188)).RippingButtonState = EnumRippingButtonState.Start;
+
+        IRSConfigListener* listener = self != null ? (IRSConfigListener*)((byte*)self + 168) : null;
+        cmx(listener);
+        cmw(listener);
+        cmv(listener);
+
+        bji(*(int*)((byte*)self + 176));
+        bkh(self);
+        cmu();
+    }
+
+    internal static unsafe void RipPage_SetMute(CRipPage* self, [MarshalAs(UnmanagedType.U1)] bool muted)
+    {
+        int volume = muted ? 0 : *(int*)((byte*)self + 200);
+        cmk((CDecoderManager*)((byte*)self + 204), volume);
+    }
+
+    internal static unsafe void RipPage_SetVolume(CRipPage* self, int iNewVol)
+    {
+        *(int*)((byte*)self + 200) = iNewVol;
+        cmk((CDecoderManager*)((byte*)self + 204), *(int*)((byte*)self + 200));
+    }
+
+    internal static unsafe int RipPage_OnEraseBackground(CRipPage* self, CDC* pDC)
+    {
+        return cnm((CWnd*)self);
+    }
+
+    internal static unsafe int RipPage_OnPlayBuffer(CRipPage* self, uint wParam, int lParam)
+    {
+        MP3_BUFFER* buffer = (MP3_BUFFER*)wParam;
+        if (*((byte*)self + 180) == 0)
+        {
+            cmp((CDecoderManager*)((byte*)self + 204), buffer);
+        }
+        if (buffer != null)
+        {
+            bjb(buffer);
+            delete(buffer, 40u);
+        }
+        return 0;
+    }
+
+    internal static unsafe void RipPage_SetPause(CRipPage* self, [MarshalAs(UnmanagedType.U1)] bool pause)
+    {
+        *(bool*)((byte*)self + 180) = pause;
+        cmo((CDecoderManager*)((byte*)self + 204), *((byte*)self + 180) != 0);
+    }
+
+    internal static unsafe void RipPage_StopDecoder(CRipPage* self)
+    {
+        cmn((CDecoderManager*)((byte*)self + 204));
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeGCHandleIntPtr(gk* ptr)
+    {
+        ((GCHandle)(new IntPtr(*(int*)ptr))).Free();
+        *(int*)ptr = 0;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe IRadioDataModel GetDataModel(gl* ptr)
+    {
+        return (IRadioDataModel)((GCHandle)(new IntPtr(*(int*)ptr))).Target;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeDataModel(gl* ptr)
+    {
+        ((GCHandle)(new IntPtr(*(int*)ptr))).Free();
+        *(int*)ptr = 0;
+    }
+
+    internal static unsafe std.ax* WString_Assign(std.ax* self, std.ax* _Right)
+    {
+        if (self != _Right)
+        {
+            bbr(self, _Right, 0u, tr);
+        }
+        return self;
+    }
+
+    internal static unsafe void ConverterFileProperties_Destroy(ConverterDefs.ConverterFileProperties* self)
+    {
+        cgu((ATL.ao*)self);
+    }
+
+    internal static unsafe void SharedPtr_Release(boost.at* self)
+    {
+        boost.detail.shared_count* count = (boost.detail.shared_count*)((byte*)self + 4);
+        if (*(int*)count != 0)
+        {
+            bce(*(int*)count);
+        }
+    }
+
+    internal static IEncoder.ECustomFormat EncodeType_to_ECustomFormat(AutoRipFileProperties.EncodeType et)
+    {
+        switch (et)
+        {
+            case AutoRipFileProperties.EncodeType.Mp3:
+                return IEncoder.ECustomFormat.Mp3;
+
+            case AutoRipFileProperties.EncodeType.Aac:
+                return IEncoder.ECustomFormat.Aac;
+
+            default:
+                return IEncoder.ECustomFormat.Unknown;
+        }
+    }
+
+    internal static unsafe void List_FreeHead(std.ba* self)
+    {
+        std.bc* head = *(std.bc**)self;
+        bci((void*)head, 1u, 12u);
+    }
+
+    internal static unsafe void List_FreeNode(std.ba* self, std.bc* _Pnode)
+    {
+        cgu((ATL.ao*)((byte*)_Pnode + 8));
+        bci((void*)_Pnode, 1u, 12u);
+    }
+
+    internal static unsafe void RipperDllApp_Destroy(CRipperDllApp* app)
+    {
+        cnp((CWinApp*)app);
+    }
+
+    internal static unsafe int RipperDllApp_ProcessWndProcException(CRipperDllApp* app, CException* exception, tagMSG* pMsg)
+    {
+        return cno(exception, pMsg);
+    }
+
+    internal static unsafe uint WinApp_GetInterval(CWinApp* app)
+    {
+        return 5000u;
+    }
+
+    internal static unsafe void* WinApp_GetParameter(CWinApp* app)
+    {
+        return null;
+    }
+
+    internal static unsafe uint WinApp_GetFlags(CWinApp* app)
+    {
+        return 0u;
+    }
+
+    internal static unsafe int WinApp_HasFlag32(CWinApp* app)
+    {
+        return *(int*)((byte*)app + 172) & 32;
+    }
+
+    internal static unsafe int WinApp_HasFlag16(CWinApp* app)
+    {
+        return *(int*)((byte*)app + 172) & 16;
+    }
+
+    internal static unsafe int WinApp_HasFlag8(CWinApp* app)
+    {
+        return *(int*)((byte*)app + 172) & 8;
+    }
+}
