@@ -20,6 +20,20 @@ public class WishlistTormeraComponent : ManagedInterfaces.ITormeraComponent, Man
         delayedOpenArtistBrowserCommand_ArtistName = null;
     }
 
+    public override unsafe void init(TormeraComponents.ITormeraInterfaces tormeraInterfaces)
+    {
+        CommonTormeraComponent.InitializeComponent(tormeraInterfaces.getTormeraSettings());
+        wishesTabBusinessLogic = tormeraInterfaces.getWishesTabBusinessLogic();
+        m_pMusicFinderTab = RipperExpFn.CMusicFinderTab_Create();
+        Module1.SetBussinessLogic((aw*)((byte*)m_pMusicFinderTab + 8), wishesTabBusinessLogic);
+    }
+
+    public override unsafe void close()
+    {
+        Module1.FreeBussinessLogic((aw*)((byte*)m_pMusicFinderTab + 8));
+        CommonTormeraComponent.UninitializeComponent();
+    }
+
     public override unsafe void setAudioCore(IntPtr audioCore)
     {
         Module1.chl((IAudioCore*)(void*)audioCore);

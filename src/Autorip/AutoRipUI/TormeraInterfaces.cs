@@ -1,7 +1,6 @@
 using ManagedInterfaces;
 using System.Diagnostics.Contracts;
 using TormeraComponents;
-using TormeraComponentsNativeWrapper;
 
 using TormeraItems;
 using JobLimit;

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using TormeraLogger;
 using TormeraComponents;
 using ManagedInterfaces;
 using TormeraItems;
@@ -118,6 +117,27 @@ namespace AutoRip
             unsafe CRippingThreadContextImpl* pRipContext;
             unsafe AutoRipJobLimitListener* pJobLimitListener;
 
+            /**
+             * Creates the managed side of AutoRip over the engine's rip page and a ripping context that reports to bsLogic.
+             * @param tormeraInterfaces the host's interfaces
+             * @param bsLogic the host's AutoRip business logic; it gets this and a RipManagerWrapper
+             */
+            public unsafe RadioBussinessLogic(ITormeraInterfaces tormeraInterfaces, IRadioBussinessLogic bsLogic)
+            {
+                _tormeraInterfaces = tormeraInterfaces;
+                _bsLogic = bsLogic;
+                _dataModel = tormeraInterfaces.getRadioDataModel();
+                featuresValidator = tormeraInterfaces.getFeaturesValidator();
+                postProcessing = tormeraInterfaces.getPostProcessing();
+                pTormeraManager = RipperExpFn.ITormeraManager_Instance();
+                m_pRipperDlg = RipperExpFn.CRipPage_Create();
+                pRipContext = RipperExpFn.CRippingThreadContextImpl_Create();
+                Module1.bnl(Module1.bnn((gw*)((nint)pRipContext + 8)), bsLogic);
+                Module1.bnp(Module1.bnr((gx*)((nint)pRipContext + 4)), new RippingContextConfig());
+                bsLogic.ManagedRadioBussinessLogic = this;
+                bsLogic.RipManager = new RipManagerWrapper(pTormeraManager, (IRippingThreadContext*)pRipContext, bsLogic);
+            }
+
             #region IManagedRadioBussinessLogic Members
             public virtual unsafe void StopAllRipping()
             {
@@ -207,6 +227,13 @@ namespace AutoRip
                 _bsLogic.AddManualFavoriteStation(st);
             }
 
+            public virtual unsafe void OnTormeraIsClosing()
+            {
+                StopAllRipping();
+                Module1.bnm((gw*)((nint)pRipContext + 8));
+                Module1.bnq((gx*)((nint)pRipContext + 4));
+            }
+
             #endregion
     }
 
@@ -224,6 +251,20 @@ namespace AutoRip
             if (null == theComponent)
                 theComponent = new AutoRipTormeraComponent();
             return theComponent;
+        }
+
+        public override void init(ITormeraInterfaces tormeraInterfaces)
+        {
+            tormeraInterfacesProvider = tormeraInterfaces;
+            CommonTormeraComponent.InitializeComponent(tormeraInterfaces.getTormeraSettings());
+            bussinessLogic = tormeraInterfaces.getRadioBussinessLogic();
+            radioBussinessLogic = new RadioBussinessLogic(tormeraInterfaces, bussinessLogic);
+        }
+
+        public override void close()
+        {
+            StopOperations();
+            CommonTormeraComponent.UninitializeComponent();
         }
 
         public override unsafe void setAudioCore(IntPtr audioCore)

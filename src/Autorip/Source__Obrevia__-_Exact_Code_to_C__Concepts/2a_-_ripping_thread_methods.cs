@@ -41,7 +41,7 @@ internal partial class Module1
     {
         CRipperBase* ripper;
         ripper = (CRipperBase*)((nint)thread + 72);
-        brm(ripper, beginEvent);
+        brj(ripper, beginEvent);
     }
     internal static unsafe int RippingThread_PostTrackEndFingerprint(CRippingThread* thread, BroadcastTrackEnd_Fingerprint_Event* endEvent)
     {

@@ -3,10 +3,8 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using Microsoft.Win32.SafeHandles;
-using Tormera.Common.Runtime.InteropServices;
 using System.Runtime.ConstrainedExecution;
 using TormeraComponents;
-using TormeraLogger;
 
 
 using Tormera.Common;

@@ -979,11 +979,19 @@ partial class Module1
 
     internal static unsafe BroadcastTrackBeginEvent* bvh(BroadcastTrackBeginEvent* e, BroadcastTrackBeginEvent* A_0)
     {
-        bvi((BroadcastTrackEvent_Base*)e, (BroadcastTrackEvent_Base*)A_0);
+        CopyTrackEventBase((BroadcastTrackEvent_Base*)e, (BroadcastTrackEvent_Base*)A_0);
         cgt((ATL.ao*)((nint)e + 80), (ATL.ao*)((nint)A_0 + 80));
         (*(byte*)((nint)e + 84)) = (*(byte*)((nint)A_0 + 84));
         (*(int*)((nint)e + 88)) = (*(int*)((nint)A_0 + 88));
         BroadcastTrackBeginEvent* f = e;
         return f;
+    }
+
+    /**
+     * The high part of a rip mode made by RipperExpFn.MakeRipMode(hi, flags).
+     */
+    internal static uint GetHiRipMode(uint ripMode)
+    {
+        return ripMode >> 16;
     }
 }

@@ -1,6 +1,4 @@
 using ManagedInterfaces;
-using Tormera.Ripping;
-using Utils;
 using Tormera.Common;
 
 internal class RipperCommandLineExecutor : ICommandLineExecutor

@@ -1,7 +1,5 @@
 using System;
 
-using Utils;
-using TormeraLogger;
 using TormeraItems;
 
 internal delegate void OnTrackDoneDelegate(IntPtr p);

@@ -3,18 +3,13 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using Microsoft.Win32.SafeHandles;
-using Tormera.Common.Runtime.InteropServices;
 using System.Runtime.ConstrainedExecution;
 using TormeraComponents;
 using Tormera.Common;
-using Utils;
 
 using TormeraItems;
-using EvtExchangerSpace;
-using Tormera.StreamAttributes;
 
 using JobLimit;
-using TormeraLogger;
 
 public class JobManagerWrapper : IJobManagerWrapper, IDisposable
 {
