@@ -236,7 +236,12 @@ namespace AutoRip
 
         public void AddManualFavoriteStation(ManualAddedStation st) { FavoriteStations.Add(st); }
 
-        public void OnRipperStopped(string streamUID, int stopCode) { this[streamUID].Running = false; this[streamUID].StopCode = stopCode; }
+        public void OnRipperStopped(string streamUID, int stopCode)
+        {
+            var s = this[streamUID];
+            s.Running = s.Recording = s.Playing = false;
+            s.StopCode = stopCode;
+        }
 
         public void OnRipperStarted(string streamUID) { this[streamUID].Running = true; this[streamUID].StopCode = -1; }
 

@@ -14,6 +14,10 @@ internal static unsafe class RipperEngine
     /** Rippers started and not stopped. */
     public static readonly List<nint> Rippers = new List<nint>();
 
+    /** The last rip page and music-finder tab the engine created. */
+    public static CRipPage* RipPage;
+    public static CMusicFinderTab* MusicFinderTab;
+
     public static IAudioCore* AudioCore;
     public static CTranslatableStrings* TranslatableStrings;
 
@@ -119,7 +123,7 @@ internal static unsafe class RipperExpFn
     {
         var page = (CRipPage*)Module1.@new((uint)sizeof(CRipPage));
         page->hWnd = Mfc.NewWindowHandle();
-        return page;
+        return RipperEngine.RipPage = page;
     }
 
     /** Stops every ripper started; each reports its stop through its ripping context. */
@@ -140,7 +144,7 @@ internal static unsafe class RipperExpFn
     {
         var tab = (CMusicFinderTab*)Module1.@new((uint)sizeof(CMusicFinderTab));
         *(int*)((byte*)tab + 8) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null));
-        return tab;
+        return RipperEngine.MusicFinderTab = tab;
     }
 
     public static int PostMessageW(HWND__* hWnd, uint message, void* wParam, long lParam)

@@ -124,6 +124,11 @@ partial class Module1
             Win32.LastError = 32u; // ERROR_SHARING_VIOLATION
             return 0;
         }
+        catch (UnauthorizedAccessException)
+        {
+            Win32.LastError = 5u; // ERROR_ACCESS_DENIED
+            return 0;
+        }
     }
 
     internal static unsafe bool FileExists(ATL.ao* path) { return File.Exists(GetText(path)); }

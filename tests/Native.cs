@@ -1,0 +1,24 @@
+using System.Runtime.InteropServices;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/** Native objects for the tests, on the stand-in heap. */
+static unsafe class Native
+{
+    public static ATL.ao* Str(string text)
+    {
+        var str = (ATL.ao*)Module1.@new(4u);
+        fixed (char* p = text)
+        {
+            Module1.cgt(str, p);
+        }
+        return str;
+    }
+
+    public static string Text(void* str) { return new string(Module1.cgr((ATL.ay*)str)); }
+
+    public static byte* Block(uint size) { return (byte*)Module1.@new(size); }
+
+    /** A GCHandle slot holding target, as a gcroot does. */
+    public static void SetRoot(void* slot, object target) { *(int*)slot = (int)GCHandle.ToIntPtr(GCHandle.Alloc(target)); }
+}
