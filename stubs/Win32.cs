@@ -67,7 +67,7 @@ partial class Module1
     internal static unsafe int MultiByteToWideChar(uint codePage, uint flags, sbyte* src, int srcLen, char* dst, int dstLen)
     {
         if (srcLen < 0)
-            srcLen = new string(src).Length + 1;
+            for (srcLen = 1; src[srcLen - 1] != 0; srcLen++) { }
         var encoding = Win32.GetEncoding(codePage);
         int needed = encoding.GetCharCount((byte*)src, srcLen);
         if (dstLen == 0)
