@@ -72,9 +72,10 @@ partial class Module1
     internal static int ayb, ayg, ayh, ayz;
     internal static bool ayd, ayf, ayj, ayk, aym;
     internal static unsafe void* ayy;
-    internal static unsafe delegate*<void>* ayw, aza;
+    /** The exit lists, as void*: Mono does not load fields of function pointer type. */
+    internal static unsafe void* ayw, aza;
     internal static uint ayx;
-    internal static unsafe delegate*<void>* __onexitbegin_app_domain, __onexitend_app_domain;
+    internal static unsafe void* __onexitbegin_app_domain, __onexitend_app_domain;
     internal static uint __exit_list_size_app_domain;
     internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
     internal static __scrt_native_startup_state __scrt_current_native_startup_state;
@@ -83,13 +84,14 @@ partial class Module1
     internal static unsafe char* azl = (char*)Marshal.StringToHGlobalUni("filter");
     internal static unsafe char* azm = (char*)Marshal.StringToHGlobalUni("report");
 
-    /** _atexit_m: adds func to the module's exit list. */
+    /** _atexit_m: adds func to the module's exit list. Debian's Mono 6.8 cannot compile a call to a method with a
+     * function pointer in its signature (it aborts in metadata.c), so this runs on a runtime that has them. */
     internal static unsafe int _atexit_m(delegate*<void> func)
     {
         fixed (uint* size = &ayx)
-        fixed (delegate*<void>** end = &aza)
-        fixed (delegate*<void>** begin = &ayw)
-            return _atexit_helper(func, size, end, begin);
+        fixed (void** end = &aza)
+        fixed (void** begin = &ayw)
+            return _atexit_helper(func, size, (delegate*<void>**)end, (delegate*<void>**)begin);
     }
 
     /** The module's exit callback (_exit_callback's entry in the exit list). */

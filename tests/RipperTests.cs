@@ -1,0 +1,71 @@
+using System.Linq;
+using Xunit;
+
+public unsafe class RipperTests
+{
+    [Fact]
+    public void RipperStateHelpersReadAndKeepItsState()
+    {
+        var info = (CServerInfo*)Native.Block(12u);
+        info->m_streamType = CSHServerInfo.StreamType.STREAM_NS_BROADCAST_TP;
+        var ripper = (CRipperBase*)Native.Block(544u);
+        ripper->m_pServerInfo = (int)info;
+        ripper->m_type = CRipperBase.RipperType.Fingerprint;
+        ripper->m_nRequestNumber = 4;
+        Assert.True(Module1.bpp(ripper) == info);
+        Assert.Equal(((uint)CSHServerInfo.StreamType.STREAM_NS_BROADCAST_TP, CRipperBase.RipperType.Fingerprint, 4), (Module1.bpn(ripper), Module1.bps(ripper), Module1.bpr(ripper)));
+
+        Module1.bqo(ripper);
+        Assert.Equal((101, 5000u), (ripper->m_nTimerId, Win32.Timers[101u]));
+        Module1.bqp(ripper);
+        Assert.Equal((0, false), (ripper->m_nTimerId, Win32.Timers.ContainsKey(101u)));
+
+        Module1.bqn(ripper, 1);
+        Assert.Equal(1, Module1.bqm(ripper));
+        Module1.bri(ripper, null);
+        Assert.Equal(0, Module1.brj(ripper, null));
+        Assert.Equal((2, (sbyte)1), (ripper->m_nTracksBegun, ripper->m_bInTrack));
+        Module1.brl(ripper, null);
+        Assert.Equal((1, (sbyte)0), (ripper->m_nTracksEnded, ripper->m_bInTrack));
+    }
+
+    [Fact]
+    public void RippingThreadCountsTracksTakesSettingsAndPostsModeChanges()
+    {
+        byte* thread = Native.Block(1024u) + 72;
+        *(uint*)(thread - 72 + 48) = 42u;
+        var ripper = (CRipperBase*)(thread + 72);
+        Module1.RippingThread_OnTrackBeginFingerprint((CRippingThread*)thread, null);
+        Module1.RippingThread_OnTrackEndFingerprint((CRippingThread*)thread, null);
+        Assert.Equal((1, 1), (ripper->m_nTracksBegun, ripper->m_nTracksEnded));
+
+        for (int i = 0; i < 6; i++)
+            RipperEngine.Config->m_threadSettings[i] = 10 + i;
+        Module1.buv((CRippingThread*)thread);
+        Assert.Equal(new[] { 14, 13, 12, 15, 11, 10 }, new[] { 652, 656, 660, 664, 668, 672 }.Select(o => *(int*)(thread + o)));
+
+        Module1.bva((CRippingThread*)thread, 0x40020u);
+        tagMSG msg = Win32.Posted.Last();
+        Assert.Equal((42u, Module1.amv, (nuint)0x40020u), (msg.threadId, msg.message, msg.wParam));
+        Assert.Equal(42u, Module1.bvb((CRippingThread*)thread));
+    }
+
+    [Fact]
+    public void CutTrackDataCyclesThroughItsMirrors()
+    {
+        byte* data = Native.Block(64u);
+        byte* first = Native.Block(12u), second = Native.Block(12u);
+        *(int*)first = (int)second;
+        Module1.cgt((ATL.ao*)(first + 8), Native.Str("http://m1"));
+        Module1.cgt((ATL.ao*)(second + 8), Native.Str("http://m2"));
+        *(int*)(data + 4) = (int)first;
+        var mirror = Native.Str("");
+        var seen = Enumerable.Range(0, 3).Select(_ => Module1.boe((CCutTrackDataInfo*)data, mirror) ? Native.Text(mirror) : null).ToArray();
+        Assert.Equal(new[] { "http://m1", "http://m2", "http://m1" }, seen);
+
+        Assert.False(Module1.boe((CCutTrackDataInfo*)Native.Block(64u), mirror));
+        *(int*)(data + 12) = 2;
+        *(int*)(data + 32) = 1;
+        Assert.True(Module1.bof((CCutTrackDataInfo*)data) && Module1.bog((CCutTrackDataInfo*)data));
+    }
+}

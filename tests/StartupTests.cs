@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using Xunit;
+
+public unsafe class StartupTests
+{
+    [Fact]
+    public void ExitListIsCreatedUnderTheModuleLock()
+    {
+        Assert.Equal(1, Module1._initatexit_m());
+        Assert.True(Module1.IsLockCreated());
+        Assert.True(Module1.ayw != null && Module1.aza == Module1.ayw);
+        Assert.Equal(32u, Module1.ayx);
+        Assert.True(Module1.TryEnterLock() && Module1.TryExitLock());
+
+        Module1.UninitializeLock();
+        Assert.False(Module1.IsLockCreated());
+        Assert.False(Module1.TryEnterLock());
+    }
+
+    [Fact]
+    public void ConfigIntComesFromTheSettingsFile()
+    {
+        string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BaseServices.ini");
+        File.WriteAllText(path, "Other=1\nMaxStreams = 5\n");
+        try
+        {
+            Assert.Equal(5, Module1.GetConfigInt((ATL.CString*)Native.Str("MaxStreams")));
+            Assert.Equal(0, Module1.GetConfigInt((ATL.CString*)Native.Str("Missing")));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+}
