@@ -7,8 +7,9 @@ namespace b
 {
     public enum Progress { NotStarted, Started, Finished }
 
-    [StructLayout(LayoutKind.Sequential)]
-    public struct LanguageSupport { public unsafe void* handle; }
+    /** Holds its gcroot<String^> (ll) at 0. */
+    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    public struct LanguageSupport { }
 
     public class ThisModule { }
 

@@ -75,7 +75,6 @@ namespace AutoRip
     public class ManualAddedStation
     {
         public string Name;
-        public string Url;
     }
 
     public class TrackName

@@ -22,11 +22,8 @@ public struct CRipperBase
 }
 
 /** CRippingThread: thread id at +48, the ripper at +72, the ripping settings from +652. */
-[StructLayout(LayoutKind.Explicit, Size = 680)]
-public struct CRippingThread
-{
-    [FieldOffset(48)] public uint m_nThreadID;
-}
+[StructLayout(LayoutKind.Sequential, Size = 680)]
+public struct CRippingThread { }
 
 [StructLayout(LayoutKind.Sequential, Size = 680)]
 public struct CRippingThread2 { }
@@ -94,7 +91,6 @@ public unsafe struct CRipPage
     [FieldOffset(32)] public HWND__* hWnd;
     [FieldOffset(176)] public int m_hConfigSection;
     [FieldOffset(180)] public bool m_bPause;
-    [FieldOffset(200)] public int m_nVolume;
     [FieldOffset(204)] public CDecoderManager m_decoder;
 }
 
@@ -144,12 +140,11 @@ public struct IAudioCore { }
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 public struct IASFNotifier { }
 
-/** MP3_BUFFER: its data block and size. */
+/** MP3_BUFFER: its data block. */
 [StructLayout(LayoutKind.Sequential, Size = 40)]
 public struct MP3_BUFFER
 {
     public int m_pData;
-    public uint m_nSize;
 }
 
 /** The XML value converter. */
@@ -276,7 +271,6 @@ public struct AutoRipFileProperties
     [FieldOffset(24)] public long actualStartTime;
     [FieldOffset(32)] public long fileLen;
     [FieldOffset(40)] public bool hasRealignment;
-    [FieldOffset(44)] public EncodeType encodeType;
 }
 
 public struct IEncoder

@@ -186,6 +186,9 @@ public unsafe class AutoRipTests : IDisposable
         Module1.bmr(ctx, uid, 7);
         Module1.bms(ctx, uid, true);
         Module1.bmt(ctx, uid, 4000000000u);
+        var buffer = Native.Block(40u);
+        Module1.bmo(ctx, (MP3_BUFFER*)buffer);
+        Assert.Equal((nuint)buffer, Win32.Posted.Last().wParam);
         Assert.True(s.Failed && s.Recording && s.Continuous && !s.Playing && s.JustStarted);
         Assert.Equal(7, s.Status);
         Assert.Equal(4000000000L, s.Bytes);
