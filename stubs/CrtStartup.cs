@@ -148,7 +148,7 @@ partial class Module1
 
     internal static int AfxIsModuleDll() { return 1; }
 
-    internal static unsafe void* AfxGetInstanceHandleHelper() { return (void*)typeof(Module1).Module.GetHashCode(); }
+    internal static unsafe void* AfxGetInstanceHandleHelper() { return (void*)Marshal.GetHINSTANCE(typeof(Module1).Module); }
 
     internal static unsafe int InternalDllMain(void* hModule, uint reason, void* reserved) { return 1; }
 

@@ -119,10 +119,12 @@ internal static unsafe class RipperExpFn
         return (CRippingThreadContextImpl*)Module1.@new((uint)sizeof(CRippingThreadContextImpl));
     }
 
-    public static CRipPage* CRipPage_Create()
+    /** The rip page, with its window and the radio data model in its gcroot at +188. */
+    public static CRipPage* CRipPage_Create(AutoRip.IRadioDataModel dataModel)
     {
         var page = (CRipPage*)Module1.@new((uint)sizeof(CRipPage));
         page->hWnd = Mfc.NewWindowHandle();
+        *(int*)((byte*)page + 188) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(dataModel));
         return RipperEngine.RipPage = page;
     }
 
@@ -273,7 +275,7 @@ partial class Module1
     internal static unsafe int cqp(CRTMP3Stream* s, uint* a, uint* b) { return 0; }
 
     /** CRippingThread: quality code of a quality result. */
-    internal static unsafe ushort buq(CRippingThread* t, int quality) { return (ushort)(quality < 0 ? 0 : quality + 1); }
+    internal static unsafe ushort buq(CRippingThread* t, int quality) { return (ushort)quality; }
 
     /** CServerInfo::GetStreamType */
     internal static unsafe uint cpx(int info) { return (uint)((CServerInfo*)(nint)info)->m_streamType; }

@@ -1,5 +1,3 @@
-using System.Runtime.InteropServices;
-
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 /** Native objects for the tests, on the stand-in heap. */
@@ -18,7 +16,4 @@ static unsafe class Native
     public static string Text(void* str) { return new string(Module1.cgr((ATL.ay*)str)); }
 
     public static byte* Block(uint size) { return (byte*)Module1.@new(size); }
-
-    /** A GCHandle slot holding target, as a gcroot does. */
-    public static void SetRoot(void* slot, object target) { *(int*)slot = (int)GCHandle.ToIntPtr(GCHandle.Alloc(target)); }
 }

@@ -38,7 +38,7 @@ public unsafe class UiTests
     [Fact]
     public void RipPageDrivesItsDecoder()
     {
-        CRipPage* page = RipperExpFn.CRipPage_Create();
+        CRipPage* page = RipperExpFn.CRipPage_Create(null);
         Module1.RipPage_SetVolume(page, 70);
         Module1.RipPage_SetMute(page, true);
         Assert.Equal(0, page->m_decoder.m_nVolume);
@@ -59,14 +59,17 @@ public unsafe class UiTests
     [Fact]
     public void RipPageShutdownStopsRippingAndResetsTheButton()
     {
-        CRipPage* page = RipperExpFn.CRipPage_Create();
-        var model = new RadioDataModel();
-        Native.SetRoot((byte*)page + 188, model);
+        var host = new TormeraComponents.TormeraInterfaces();
+        var component = AutoRipTormeraComponent.Instance();
+        component.init(host);
+        host.BussinessLogic.StartJob("s1", "manual");
+        CRipPage* page = RipperEngine.RipPage;
         page->m_hConfigSection = 5;
-        RipperEngine.Rippers.Clear();
         int count = RipperEngine.Log.Count;
         Module1.RipPage_Shutdown(page);
-        Assert.Equal(EnumRippingButtonState.Start, model.RippingButtonState);
+        component.close();
+        Assert.Equal(EnumRippingButtonState.Start, host.DataModel.RippingButtonState);
+        Assert.False(host.BussinessLogic["s1"].Running);
         Assert.Equal(new[] { "KillTimers", "RemoveConfigListener history", "RemoveConfigListener spy", "RemoveConfigListener panel",
             "CloseConfigSection 5", "CPropertyPage::OnDestroy", "ReleaseRadioPlaylist" }, RipperEngine.Log.Skip(count));
     }

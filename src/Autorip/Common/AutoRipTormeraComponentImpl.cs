@@ -130,7 +130,7 @@ namespace AutoRip
                 featuresValidator = tormeraInterfaces.getFeaturesValidator();
                 postProcessing = tormeraInterfaces.getPostProcessing();
                 pTormeraManager = RipperExpFn.ITormeraManager_Instance();
-                m_pRipperDlg = RipperExpFn.CRipPage_Create();
+                m_pRipperDlg = RipperExpFn.CRipPage_Create(_dataModel);
                 pRipContext = RipperExpFn.CRippingThreadContextImpl_Create();
                 Module1.bnl(Module1.bnn((gw*)((nint)pRipContext + 8)), bsLogic);
                 Module1.bnp(Module1.bnr((gx*)((nint)pRipContext + 4)), new RippingContextConfig());
