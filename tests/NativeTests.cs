@@ -62,6 +62,7 @@ public unsafe class NativeTests
         Assert.Same(data, item.GetRippedFileData());
 
         item.Dispose();
+        item.Dispose();
         Assert.Equal(live - 7, NativeHeap.Live);
     }
 

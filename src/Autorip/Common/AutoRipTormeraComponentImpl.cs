@@ -64,6 +64,7 @@ unsafe internal class HistoryItemWithAutoRipFileProperties : AutoRip.HistoryTrac
             return;
         RipperExpFn.AutoRipFileProperties_Destroy(m_pFileProp);
         RipperExpFn.delete(m_pFileProp, 208u);
+        m_pFileProp = null;
     }
 
     public AutoRipFileProperties* extractAutoRipFileProperties()
