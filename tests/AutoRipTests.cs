@@ -79,6 +79,10 @@ public unsafe class AutoRipTests : IDisposable
 
         job.ResetRequestNumber();
         Assert.Equal(0, LastRipper->m_nRequestNumber);
+
+        int live = NativeHeap.Live;
+        ((IDisposable)job).Dispose();
+        Assert.Equal(live - 2, NativeHeap.Live);
     }
 
     [Fact]

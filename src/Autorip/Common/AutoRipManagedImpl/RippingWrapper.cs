@@ -95,6 +95,7 @@ namespace AutoRip
 
         void DisposeManagedResources()
         {
+            DisposeUnmanagedResources();
         }
 
         /**
