@@ -272,7 +272,12 @@ partial class Module1
     /** CRTMP3Stream quality of the last track: shoutcast, and broadcast. */
     internal static unsafe int cqo(CRTMP3Stream* s, uint* a, uint* b, int* level) { return 0; }
 
-    internal static unsafe int cqp(CRTMP3Stream* s, uint* a, uint* b) { return 0; }
+    internal static unsafe int cqp(CRTMP3Stream* s, uint* a, uint* b)
+    {
+        *a = s->m_nQuality1;
+        *b = s->m_nQuality2;
+        return 0;
+    }
 
     /** CRippingThread: quality code of a quality result. */
     internal static unsafe ushort buq(CRippingThread* t, int quality) { return (ushort)quality; }

@@ -63,8 +63,9 @@ public struct CSHServerInfo
 [StructLayout(LayoutKind.Sequential, Size = 64)]
 public struct CRippingMP3Stream { }
 
+/** CRTMP3Stream: the last track's two quality counts at +0 and +4. */
 [StructLayout(LayoutKind.Sequential, Size = 64)]
-public struct CRTMP3Stream { }
+public struct CRTMP3Stream { public uint m_nQuality1, m_nQuality2; }
 
 /** CCutTrack: song id at +80, artist at +112, title at +116. */
 [StructLayout(LayoutKind.Sequential, Size = 128)]

@@ -31,6 +31,9 @@ internal static class Win32
     /** Running timers: id to elapse in ms. */
     public static readonly Dictionary<uint, uint> Timers = new Dictionary<uint, uint>();
 
+    /** Last id given to a timer without a window. */
+    public static uint LastTimerId;
+
     /** What a window answers to SendMessage: (window, message) to result. */
     public static readonly Dictionary<(nint, uint), int> Replies = new Dictionary<(nint, uint), int>();
 
@@ -103,6 +106,9 @@ partial class Module1
 
     internal static uint SetTimer(nint hWnd, uint id, uint elapse, nint timerProc)
     {
+        // A timer without a window gets a new id; the one asked for is ignored.
+        if (hWnd == 0)
+            id = ++Win32.LastTimerId;
         Win32.Timers[id] = elapse;
         return id;
     }

@@ -16,9 +16,10 @@ public unsafe class RipperTests
         Assert.Equal(((uint)CSHServerInfo.StreamType.STREAM_NS_BROADCAST_TP, CRipperBase.RipperType.Fingerprint, 4), (Module1.bpn(ripper), Module1.bps(ripper), Module1.bpr(ripper)));
 
         Module1.bqo(ripper);
-        Assert.Equal((101, 5000u), (ripper->m_nTimerId, Win32.Timers[101u]));
+        uint timerId = (uint)ripper->m_nTimerId;
+        Assert.Equal(5000u, Win32.Timers[timerId]);
         Module1.bqp(ripper);
-        Assert.Equal((0, false), (ripper->m_nTimerId, Win32.Timers.ContainsKey(101u)));
+        Assert.Equal((0, false), (ripper->m_nTimerId, Win32.Timers.ContainsKey(timerId)));
 
         Module1.bqn(ripper, 1);
         Assert.Equal(1, Module1.bqm(ripper));
@@ -48,6 +49,20 @@ public unsafe class RipperTests
         tagMSG msg = Win32.Posted.Last();
         Assert.Equal((42u, Module1.amv, (nuint)0x40020u), (msg.threadId, msg.message, msg.wParam));
         Assert.Equal(42u, Module1.bvb((CRippingThread*)thread));
+    }
+
+    [Fact]
+    public void BroadcastQualityTakesBothCountsOfTheStream()
+    {
+        var stream = (CRTMP3Stream*)Native.Block(64u);
+        stream->m_nQuality1 = 7;
+        stream->m_nQuality2 = 9;
+        var type = CSHServerInfo.StreamType.STREAM_NS_BROADCAST_TP;
+        uint ui1, ui2 = 0;
+        ushort code;
+        int level;
+        Module1.bve(null, (CRippingMP3Stream*)stream, &type, &ui1, &ui2, &code, &level);
+        Assert.Equal((7u, 9u, (ushort)0, 15), (ui1, ui2, code, level));
     }
 
     [Fact]

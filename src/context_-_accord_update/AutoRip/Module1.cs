@@ -510,7 +510,7 @@ partial class Module1
     {
         if (0 != (*(int*)((nint)e + 244)))
         {
-            KillTimer(0, 101u);
+            KillTimer(0, (uint)(*(int*)((nint)e + 244)));
             (*(int*)((nint)e + 244)) = 0;
         }
         return;
@@ -955,7 +955,7 @@ partial class Module1
         (*silenceQualityThresholdLevel) = 30;
         if ((*(int*)stType) == (int)CSHServerInfo.StreamType.STREAM_NS_BROADCAST_TP)
         {
-            num1 = cqp((CRTMP3Stream*)mp3Stream, ui1, ui1);
+            num1 = cqp((CRTMP3Stream*)mp3Stream, ui1, ui2);
             (*silenceQualityThresholdLevel) = 15;
         }
         else
