@@ -8,21 +8,18 @@ using System.Runtime.InteropServices;
 namespace ATL
 {
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    public struct ao { }
-
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    public struct ay { }
+    public struct CSimpleString { }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
     public struct CAtlString { }
 
     /** CW2A: pointer to the converted text, then a 128-byte fixed buffer at +4. */
     [StructLayout(LayoutKind.Sequential, Size = 132)]
-    public struct az { }
+    public struct CW2A { }
 
     /** CA2W: pointer to the converted text, then a 128-character fixed buffer at +4. */
     [StructLayout(LayoutKind.Sequential, Size = 260)]
-    public struct dx { }
+    public struct CA2W { }
 }
 
 partial class Module1
@@ -47,28 +44,24 @@ partial class Module1
 
     static unsafe string GetText(void* str)
     {
-        return new string(cgr((ATL.ay*)str));
+        return new string(CSimpleString_GetString((ATL.CSimpleString*)str));
     }
 
     /** CString::operator= */
-    internal static unsafe void cgt(ATL.ao* dst, ATL.ao* src) { if (dst != src) SetText(dst, GetText(src)); }
+    internal static unsafe void CString_Assign(ATL.CString* dst, ATL.CString* src) { if (dst != src) SetText(dst, GetText(src)); }
 
-    internal static unsafe void cgt(ATL.CString* dst, ATL.CString* src) { cgt((ATL.ao*)dst, (ATL.ao*)src); }
-
-    internal static unsafe void cgt(ATL.ao* dst, char* text) { SetText(dst, new string(text)); }
+    internal static unsafe void CString_Assign(ATL.CString* dst, char* text) { SetText(dst, new string(text)); }
 
     /** CString::~CString */
-    internal static unsafe void cgu(ATL.ao* str) { SetText(str, null); }
-
-    internal static unsafe void cgu(ATL.CString* str) { SetText(str, null); }
+    internal static unsafe void CString_Destroy(ATL.CString* str) { SetText(str, null); }
 
     /** CString::CString() and CString::CString(const CString&) */
-    internal static unsafe void cgd(ATL.ao* str) { *(int*)str = 0; }
+    internal static unsafe void CString_Construct(ATL.CString* str) { *(int*)str = 0; }
 
-    internal static unsafe void cgd(ATL.CString* dst, ATL.CString* src) { *(int*)dst = 0; SetText(dst, GetText(src)); }
+    internal static unsafe void CString_Construct(ATL.CString* dst, ATL.CString* src) { *(int*)dst = 0; SetText(dst, GetText(src)); }
 
     /** CString::GetString */
-    internal static unsafe char* cgr(ATL.ay* str)
+    internal static unsafe char* CSimpleString_GetString(ATL.CSimpleString* str)
     {
         if (*(int*)str != 0)
             return (char*)(nint)(*(int*)str);
@@ -78,16 +71,16 @@ partial class Module1
     }
 
     /** CString::Empty */
-    internal static unsafe void che(ATL.ay* str) { SetText(str, null); }
+    internal static unsafe void CSimpleString_Empty(ATL.CSimpleString* str) { SetText(str, null); }
 
     /** CString::Compare */
-    internal static unsafe int chg(ATL.ao* str, char* text)
+    internal static unsafe int CString_Compare(ATL.CString* str, char* text)
     {
         return string.CompareOrdinal(GetText(str), new string(text));
     }
 
     /** CString::LoadString: the module's string table. */
-    internal static unsafe int cjl(ATL.ao* str, uint id)
+    internal static unsafe int CString_LoadString(ATL.CString* str, uint id)
     {
         if (s_stringTable == null)
         {

@@ -121,15 +121,15 @@ partial class Module1
     }
 
     /** xmlMalloc / xmlFree of the XML values. */
-    internal static unsafe void* cgw(uint size) { return NativeHeap.Alloc(size); }
+    internal static unsafe void* xmlMalloc(uint size) { return NativeHeap.Alloc(size); }
 
-    internal static unsafe void cgv(void* p) { NativeHeap.Free(p); }
+    internal static unsafe void xmlFree(void* p) { NativeHeap.Free(p); }
 
     /** std::_Xbad_alloc. */
-    internal static void cgp() { throw new OutOfMemoryException("bad array new length"); }
+    internal static void ThrowBadArrayNewLength() { throw new OutOfMemoryException("bad array new length"); }
 
     internal static void _invalid_parameter_noinfo_noreturn() { throw new ArgumentException("invalid parameter"); }
 
     /** std::allocator::deallocate. */
-    internal static unsafe void bci(void* p, uint count, uint size) { NativeHeap.Free(p); }
+    internal static unsafe void Deallocate(void* p, uint count, uint size) { NativeHeap.Free(p); }
 }

@@ -3,11 +3,11 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace b
+namespace CrtImplementationDetails
 {
     public enum Progress { NotStarted, Started, Finished }
 
-    /** Holds its gcroot<String^> (ll) at 0. */
+    /** Holds its gcroot<String^> (StringRoot) at 0. */
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     public struct LanguageSupport { }
 
@@ -43,7 +43,7 @@ namespace b
 
 /** gcroot<String^> of LanguageSupport. */
 [StructLayout(LayoutKind.Sequential)]
-public unsafe struct ll { public void* pTarget; }
+public unsafe struct StringRoot { public void* pTarget; }
 
 [StructLayout(LayoutKind.Sequential)]
 public unsafe struct PostDllMain
@@ -69,71 +69,71 @@ public unsafe struct _EXCEPTION_POINTERS
 
 partial class Module1
 {
-    internal static b.Progress axz, ayc, ayi, ayl;
-    internal static int ayb, ayg, ayh, ayz;
-    internal static bool ayd, ayf, ayj, ayk, aym;
-    internal static unsafe void* ayy;
+    internal static CrtImplementationDetails.Progress s_initializationProgress3, s_initializationProgress4, s_initializationProgress2, s_initializationProgress1;
+    internal static int s_uninitializeCalled, s_domainReferences, s_exitRegistered, s_lockReferences;
+    internal static bool s_initialized, s_managedAppInitialized, s_cexitNeeded, s_moduleFlag, s_userDllInitialized;
+    internal static unsafe void* s_lockHandle;
     /** The exit lists, as void*: Mono does not load fields of function pointer type. */
-    internal static unsafe void* ayw, aza;
-    internal static uint ayx;
+    internal static unsafe void* __onexitbegin_m, __onexitend_m;
+    internal static uint __exit_list_size;
     internal static unsafe void* __onexitbegin_app_domain, __onexitend_app_domain;
     internal static uint __exit_list_size_app_domain;
     internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
     internal static __scrt_native_startup_state __scrt_current_native_startup_state;
     /** Registry values that switch the crash reporter on: the setting, and the two values it is compared with. */
-    internal static unsafe char* azk = (char*)Marshal.StringToHGlobalUni("");
-    internal static unsafe char* azl = (char*)Marshal.StringToHGlobalUni("filter");
-    internal static unsafe char* azm = (char*)Marshal.StringToHGlobalUni("report");
+    internal static unsafe char* CrashReportMode = (char*)Marshal.StringToHGlobalUni("");
+    internal static unsafe char* CrashReportModeFilter = (char*)Marshal.StringToHGlobalUni("filter");
+    internal static unsafe char* CrashReportModeReport = (char*)Marshal.StringToHGlobalUni("report");
 
     /** _atexit_m: adds func to the module's exit list. Debian's Mono 6.8 cannot compile a call to a method with a
      * function pointer in its signature (it aborts in metadata.c), so this runs on a runtime that has them. */
     internal static unsafe int _atexit_m(delegate*<void> func)
     {
-        fixed (uint* size = &ayx)
-        fixed (void** end = &aza)
-        fixed (void** begin = &ayw)
+        fixed (uint* size = &__exit_list_size)
+        fixed (void** end = &__onexitend_m)
+        fixed (void** begin = &__onexitbegin_m)
             return _atexit_helper(func, size, (delegate*<void>**)end, (delegate*<void>**)begin);
     }
 
     /** The module's exit callback (_exit_callback's entry in the exit list). */
-    internal static void cac() { }
+    internal static void ModuleExitCallback() { }
 
     /** __scrt_is_managed_app / __scrt_is_user_dll */
-    internal static bool cdz() { return false; }
+    internal static bool __scrt_is_managed_app() { return false; }
 
-    internal static bool cea() { return false; }
+    internal static bool __scrt_is_user_dll() { return false; }
 
     /** DoDllLanguageSupportValidation */
-    internal static void ced() { }
+    internal static void DoDllLanguageSupportValidation() { }
 
     /** LanguageSupport::_Initialize */
-    internal static unsafe void cer(b.LanguageSupport* support) { ayd = true; }
+    internal static unsafe void LanguageSupport_InitializeNative(CrtImplementationDetails.LanguageSupport* support) { s_initialized = true; }
 
     /** _UninitializeAppDomain callbacks finished */
-    internal static void ceu() { ayd = false; }
+    internal static void UninitializeAppDomainFinished() { s_initialized = false; }
 
     /** __set_lock_object */
-    internal static unsafe void cfh(object value)
+    internal static unsafe void __set_lock_object(object value)
     {
-        ayy = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+        s_lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
     }
 
     /** __get_lock_object */
-    internal static unsafe object cfi()
+    internal static unsafe object __get_lock_object()
     {
-        return ayy == null ? null : GCHandle.FromIntPtr(new IntPtr(ayy)).Target;
+        return s_lockHandle == null ? null : GCHandle.FromIntPtr(new IntPtr(s_lockHandle)).Target;
     }
 
     /** __dealloc_lock */
-    internal static unsafe void cfj()
+    internal static unsafe void __dealloc_lock()
     {
-        if (ayy != null)
-            GCHandle.FromIntPtr(new IntPtr(ayy)).Free();
-        ayy = null;
+        if (s_lockHandle != null)
+            GCHandle.FromIntPtr(new IntPtr(s_lockHandle)).Free();
+        s_lockHandle = null;
     }
 
     /** String::Compare */
-    internal static int cfv(string a, string b, int ignoreCase)
+    internal static int String_Compare(string a, string b, int ignoreCase)
     {
         return string.Compare(a, b, ignoreCase != 0 ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
     }

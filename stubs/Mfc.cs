@@ -118,7 +118,7 @@ internal static unsafe class Mfc
 partial class Module1
 {
     /** CArchive::Write */
-    internal static unsafe void cos(CArchive* ar, void* buffer, uint count)
+    internal static unsafe void CArchive_Write(CArchive* ar, void* buffer, uint count)
     {
         if (ar->m_nPos + count > ar->m_nSize)
         {
@@ -131,7 +131,7 @@ partial class Module1
     }
 
     /** CArchive::Read: the bytes left, at most count. */
-    internal static unsafe uint cor(CArchive* ar, void* buffer, uint count)
+    internal static unsafe uint CArchive_Read(CArchive* ar, void* buffer, uint count)
     {
         uint left = ar->m_nSize - ar->m_nPos;
         uint n = count < left ? count : left;
@@ -158,7 +158,7 @@ partial class Module1
             control->m_hWnd = Mfc.NewWindowHandle();
     }
 
-    internal static unsafe void DDX_Text(CDataExchange* pDX, int id, ATL.ao* value)
+    internal static unsafe void DDX_Text(CDataExchange* pDX, int id, ATL.CString* value)
     {
         var key = ((nint)pDX->m_pDlgWnd, id);
         if (pDX->m_bSaveAndValidate != 0)
@@ -177,7 +177,7 @@ partial class Module1
     }
 
     /** CWnd::GetDlgItem */
-    internal static unsafe CWnd* cjj(CWnd* parent, int id)
+    internal static unsafe CWnd* CWnd_GetDlgItem(CWnd* parent, int id)
     {
         if (!Mfc.Controls.TryGetValue(((nint)parent, id), out var child))
         {
@@ -189,7 +189,7 @@ partial class Module1
     }
 
     /** CWnd::EnableWindow */
-    internal static unsafe int cjk(CWnd* wnd, int enable)
+    internal static unsafe int CWnd_EnableWindow(CWnd* wnd, int enable)
     {
         bool wasDisabled = Mfc.Enabled.TryGetValue((nint)wnd, out var enabled) && !enabled;
         Mfc.Enabled[(nint)wnd] = enable != 0;
@@ -197,37 +197,37 @@ partial class Module1
     }
 
     /** CWnd::UpdateData: the dialog's data exchange runs from the window's own class, which the stand-in does not have. */
-    internal static unsafe int cjp(CWnd* wnd, int saveAndValidate) { return 1; }
+    internal static unsafe int CWnd_UpdateData(CWnd* wnd, int saveAndValidate) { return 1; }
 
     /** CWnd::Default */
-    internal static unsafe int cnm(CWnd* wnd) { return 0; }
+    internal static unsafe int CWnd_Default(CWnd* wnd) { return 0; }
 
     /** RUNTIME_CLASS(CPropertyPage) */
-    internal static unsafe CRuntimeClass* ckl() { return Mfc.RuntimeClass("CPropertyPage"); }
+    internal static unsafe CRuntimeClass* CPropertyPage_GetThisClass() { return Mfc.RuntimeClass("CPropertyPage"); }
 
     /** RUNTIME_CLASS(CWinThread) */
-    internal static unsafe CRuntimeClass* crv() { return Mfc.RuntimeClass("CWinThread"); }
+    internal static unsafe CRuntimeClass* CWinThread_GetThisClass() { return Mfc.RuntimeClass("CWinThread"); }
 
-    internal static unsafe AFX_MSGMAP* bgy() { return Mfc.MessageMap("CDlgStation"); }
+    internal static unsafe AFX_MSGMAP* DlgStation_GetThisMessageMap() { return Mfc.MessageMap("CDlgStation"); }
 
-    internal static unsafe AFX_MSGMAP* bkd() { return Mfc.MessageMap("CRipPage"); }
+    internal static unsafe AFX_MSGMAP* RipPage_GetThisMessageMap() { return Mfc.MessageMap("CRipPage"); }
 
-    internal static unsafe AFX_MSGMAP* bul() { return Mfc.MessageMap("CRippingThread"); }
+    internal static unsafe AFX_MSGMAP* RippingThread_GetThisMessageMap() { return Mfc.MessageMap("CRippingThread"); }
 
-    internal static unsafe AFX_MSGMAP* bxx() { return Mfc.MessageMap("CRippingThread2"); }
+    internal static unsafe AFX_MSGMAP* RippingThread2_GetThisMessageMap() { return Mfc.MessageMap("CRippingThread2"); }
 
     /** CWinApp::ProcessWndProcException: -1 fails a WM_CREATE, else 0. */
-    internal static unsafe int cno(CException* e, tagMSG* pMsg) { return pMsg->message == 1u ? -1 : 0; }
+    internal static unsafe int CWinApp_ProcessWndProcException(CException* e, tagMSG* pMsg) { return pMsg->message == 1u ? -1 : 0; }
 
     /** CWinApp::~CWinApp */
-    internal static unsafe void cnp(CWinApp* app) { }
+    internal static unsafe void CWinApp_Destroy(CWinApp* app) { }
 
     /** CSingleLock::Unlock */
-    internal static unsafe void cpy(CSingleLock* lk) { lk->m_bAcquired = 0; }
+    internal static unsafe void CSingleLock_Unlock(CSingleLock* lk) { lk->m_bAcquired = 0; }
 
     /** CWinThread::ExitInstance */
-    internal static unsafe int crp(CWinThread* thread) { return 0; }
+    internal static unsafe int CWinThread_ExitInstance(CWinThread* thread) { return 0; }
 
     /** CWinThread::~CWinThread */
-    internal static unsafe void crm(CWinThread* thread) { }
+    internal static unsafe void CWinThread_Destroy(CWinThread* thread) { }
 }

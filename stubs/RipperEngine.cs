@@ -66,7 +66,7 @@ internal static unsafe class RipperExpFn
     /** The module's registered window message that carries an MP3_BUFFER to the rip page. */
     public static uint PlayMp3BufferMessage = 0x8000u + 101u;
 
-    public static char* GetStringBuffer(ATL.ao* str) { return Module1.cgr((ATL.ay*)str); }
+    public static char* GetStringBuffer(ATL.CString* str) { return Module1.CSimpleString_GetString((ATL.CSimpleString*)str); }
 
     /** A rip mode: the ripping kind in the high word, its flags in the low word. */
     public static uint MakeRipMode(ushort hi, ushort flags) { return ((uint)hi << 16) | flags; }
@@ -86,24 +86,24 @@ internal static unsafe class RipperExpFn
     {
         var ripper = (CRipperBase*)Module1.@new((uint)sizeof(CRipperBase));
         var own = (CServerInfo*)Module1.@new((uint)sizeof(CServerInfo));
-        Module1.cgt((ATL.ao*)&own->m_strUID, (ATL.ao*)&info->m_strUID);
-        Module1.cgt((ATL.ao*)&own->m_strRecordingJobComment, (ATL.ao*)&info->m_strRecordingJobComment);
+        Module1.CString_Assign((ATL.CString*)&own->m_strUID, (ATL.CString*)&info->m_strUID);
+        Module1.CString_Assign((ATL.CString*)&own->m_strRecordingJobComment, (ATL.CString*)&info->m_strRecordingJobComment);
         own->m_streamType = info->m_streamType;
         info = own;
         ripper->m_pServerInfo = (int)info;
         ripper->m_nRipMode = ripMode;
         ripper->m_nRequestNumber = 1;
         ripper->m_type = info->m_streamType == CSHServerInfo.StreamType.STREAM_NS_BROADCAST_TP ? CRipperBase.RipperType.Fingerprint : CRipperBase.RipperType.Shoutcast;
-        Module1.bpv(ripper, context);
+        Module1.Ripper_SetThreadContext(ripper, context);
         RipperEngine.Rippers.Add((nint)ripper);
 
         var ctx = (CRippingThreadContextImpl*)context;
-        var uid = (ATL.ao*)&info->m_strUID;
-        Module1.bmj(ctx, uid);
+        var uid = (ATL.CString*)&info->m_strUID;
+        Module1.RippingThreadContext_OnRipperStarted(ctx, uid);
         if ((ripMode & 128u) != 0)
-            Module1.bmy(ctx, uid, true);
+            Module1.RippingThreadContext_ReportPlayState(ctx, uid, true);
         else
-            Module1.bmx(ctx, uid, ripMode, true);
+            Module1.RippingThreadContext_ReportRecordState(ctx, uid, ripMode, true);
         return ripper;
     }
 
@@ -111,7 +111,7 @@ internal static unsafe class RipperExpFn
 
     public static void CServerInfo_SetRecordingJobComment(CServerInfo* info, ATL.CAtlString* comment)
     {
-        Module1.cgt((ATL.ao*)&info->m_strRecordingJobComment, (ATL.ao*)comment);
+        Module1.CString_Assign((ATL.CString*)&info->m_strRecordingJobComment, (ATL.CString*)comment);
     }
 
     public static CRippingThreadContextImpl* CRippingThreadContextImpl_Create()
@@ -136,7 +136,7 @@ internal static unsafe class RipperExpFn
         foreach (CRipperBase* ripper in rippers)
         {
             var info = (CServerInfo*)(nint)ripper->m_pServerInfo;
-            Module1.bmi((CRippingThreadContextImpl*)(nint)ripper->m_pThreadContext, (ATL.ao*)&info->m_strUID, eServerStopCode.UserRequest);
+            Module1.RippingThreadContext_OnRipperStopped((CRippingThreadContextImpl*)(nint)ripper->m_pThreadContext, (ATL.CString*)&info->m_strUID, eServerStopCode.UserRequest);
         }
     }
 
@@ -172,7 +172,7 @@ internal static unsafe class RipperExpFn
     public static void AutoRipFileProperties_Destroy(AutoRipFileProperties* props)
     {
         for (int offset = 0; offset < 24; offset += 4)
-            Module1.cgu((ATL.ao*)((byte*)props + offset));
+            Module1.CString_Destroy((ATL.CString*)((byte*)props + offset));
     }
 
     public static void TranslatableStrings_setTranslatableStringsCont(CTranslatableStrings* strings) { RipperEngine.TranslatableStrings = strings; }
@@ -191,71 +191,71 @@ internal static unsafe class RipperExpFn
 partial class Module1
 {
     /** Registered thread messages of the ripping threads. */
-    internal static uint aml = 0x8000u + 1u, amp = 0x8000u + 2u, amv = 0x8000u + 3u, aon = 0x8000u + 4u, aox = 0x8000u + 5u;
+    internal static uint TrackEndFingerprintMessage = 0x8000u + 1u, TrackEndMessage = 0x8000u + 2u, RipModeChangeMessage = 0x8000u + 3u, TrackEndFingerprintMessage2 = 0x8000u + 4u, RipModeChangeMessage2 = 0x8000u + 5u;
 
     /** BroadcastTrackEvent_Base constructor: empty strings, zero position. */
-    internal static unsafe void bns(BroadcastTrackEvent_Base* e)
+    internal static unsafe void TrackEvent_Construct(BroadcastTrackEvent_Base* e)
     {
         for (int i = 0; i < sizeof(BroadcastTrackEvent_Base); i += 4)
             *(int*)((byte*)e + i) = 0;
     }
 
     /** BroadcastTrackEvent_Base destructor. */
-    internal static unsafe void bnv(BroadcastTrackEvent_Base* e)
+    internal static unsafe void TrackEvent_Destroy(BroadcastTrackEvent_Base* e)
     {
         for (int offset = 0; offset < 28; offset += 4)
-            cgu((ATL.ao*)((byte*)e + offset));
-        bnu(&e->Position);
+            CString_Destroy((ATL.CString*)((byte*)e + offset));
+        TrackPosition_Destroy(&e->Position);
     }
 
     /** CRipperBase::OnTrackEnd for a fingerprint-cut track. */
-    internal static unsafe void bro(CRipperBase* e, BroadcastTrackEnd_Fingerprint_Event* endEvent) { brl(e, (BroadcastTrackEndEvent*)endEvent); }
+    internal static unsafe void Ripper_OnTrackEndFingerprint(CRipperBase* e, BroadcastTrackEnd_Fingerprint_Event* endEvent) { Ripper_OnTrackEnd(e, (BroadcastTrackEndEvent*)endEvent); }
 
     /** CMap::RemoveAll when the last association is freed. */
-    internal static unsafe void bwj(hg* map) { map->m_pFreeList = null; map->m_pHashTable = 0; }
+    internal static unsafe void RemoveAll(hg* map) { map->m_pFreeList = null; map->m_pHashTable = 0; }
 
-    internal static unsafe void bwn(hh* map) { map->m_pFreeList = null; map->m_pHashTable = 0; }
+    internal static unsafe void RemoveAll(hh* map) { map->m_pFreeList = null; map->m_pHashTable = 0; }
 
-    internal static unsafe void bsr(gz* map) { *(int*)((byte*)map + 16) = 0; *(int*)((byte*)map + 4) = 0; }
+    internal static unsafe void RemoveAll(gz* map) { *(int*)((byte*)map + 16) = 0; *(int*)((byte*)map + 4) = 0; }
 
     /** The decoder's wave format. */
-    internal static unsafe tWAVEFORMATEX* crx(int decoder) { return (tWAVEFORMATEX*)(nint)decoder; }
+    internal static unsafe tWAVEFORMATEX* GetWaveFormat(int decoder) { return (tWAVEFORMATEX*)(nint)decoder; }
 
     /** CMusicFinderTab: search by station, and by playlist. */
-    internal static unsafe void bat(CMusicFinderTab* tab, ATL.ao* text, bool exact) { RipperEngine.Log.Add("SearchByStation " + GetText(text) + " " + exact); }
+    internal static unsafe void MusicFinderTab_SearchByStation(CMusicFinderTab* tab, ATL.CString* text, bool exact) { RipperEngine.Log.Add("SearchByStation " + GetText(text) + " " + exact); }
 
-    internal static unsafe void bau(CMusicFinderTab* tab, ATL.ao* text) { RipperEngine.Log.Add("SearchByPlaylist " + GetText(text)); }
+    internal static unsafe void MusicFinderTab_SearchByPlaylist(CMusicFinderTab* tab, ATL.CString* text) { RipperEngine.Log.Add("SearchByPlaylist " + GetText(text)); }
 
     /** Rip page shutdown steps. */
-    internal static void bji(int section) { RipperEngine.Log.Add("CloseConfigSection " + section); }
+    internal static void CloseConfigSection(int section) { RipperEngine.Log.Add("CloseConfigSection " + section); }
 
-    internal static unsafe void bkh(CRipPage* page) { RipperEngine.Log.Add("CPropertyPage::OnDestroy"); }
+    internal static unsafe void PropertyPage_OnDestroy(CRipPage* page) { RipperEngine.Log.Add("CPropertyPage::OnDestroy"); }
 
-    internal static void cmu() { RipperEngine.Log.Add("ReleaseRadioPlaylist"); }
+    internal static void ReleaseRadioPlaylist() { RipperEngine.Log.Add("ReleaseRadioPlaylist"); }
 
-    internal static unsafe void cmv(IRSConfigListener* l) { RipperEngine.Log.Add("RemoveConfigListener panel"); }
+    internal static unsafe void RemovePanelConfigListener(IRSConfigListener* l) { RipperEngine.Log.Add("RemoveConfigListener panel"); }
 
-    internal static unsafe void cmw(IRSConfigListener* l) { RipperEngine.Log.Add("RemoveConfigListener spy"); }
+    internal static unsafe void RemoveSpyConfigListener(IRSConfigListener* l) { RipperEngine.Log.Add("RemoveConfigListener spy"); }
 
-    internal static unsafe void cmx(IRSConfigListener* l) { RipperEngine.Log.Add("RemoveConfigListener history"); }
+    internal static unsafe void RemoveHistoryConfigListener(IRSConfigListener* l) { RipperEngine.Log.Add("RemoveConfigListener history"); }
 
-    internal static unsafe void cmy(CWnd* page) { RipperEngine.Log.Add("KillTimers"); }
+    internal static unsafe void RipPage_KillTimers(CWnd* page) { RipperEngine.Log.Add("KillTimers"); }
 
-    internal static unsafe void cmz() { RipperExpFn.CRipPage_StopAllRipping(null); }
+    internal static unsafe void StopAllRipping() { RipperExpFn.CRipPage_StopAllRipping(null); }
 
     /** The decoder manager. */
-    internal static unsafe void cmk(CDecoderManager* dm, int volume) { dm->m_nVolume = volume; }
+    internal static unsafe void DecoderManager_SetVolume(CDecoderManager* dm, int volume) { dm->m_nVolume = volume; }
 
-    internal static unsafe void cmn(CDecoderManager* dm) { dm->m_bStopped = 1; }
+    internal static unsafe void DecoderManager_Stop(CDecoderManager* dm) { dm->m_bStopped = 1; }
 
-    internal static unsafe void cmo(CDecoderManager* dm, bool pause) { dm->m_bPaused = pause ? 1 : 0; }
+    internal static unsafe void DecoderManager_SetPause(CDecoderManager* dm, bool pause) { dm->m_bPaused = pause ? 1 : 0; }
 
-    internal static unsafe void cmp(CDecoderManager* dm, MP3_BUFFER* buffer) { dm->m_nBuffersPlayed++; }
+    internal static unsafe void DecoderManager_PlayBuffer(CDecoderManager* dm, MP3_BUFFER* buffer) { dm->m_nBuffersPlayed++; }
 
-    internal static unsafe void bjb(MP3_BUFFER* buffer) { RipperExpFn.MP3_BUFFER_Destroy(buffer); }
+    internal static unsafe void MP3Buffer_Destroy(MP3_BUFFER* buffer) { RipperExpFn.MP3_BUFFER_Destroy(buffer); }
 
     /** CAutoRipConfig: the auto rip settings and the ripping thread settings read from it. */
-    internal static unsafe CAutoRipConfig* cni() { return RipperEngine.Config; }
+    internal static unsafe CAutoRipConfig* GetAutoRipConfig() { return RipperEngine.Config; }
 
     internal static unsafe int cqz(CAutoRipConfig* c) { return c->m_threadSettings[0]; }
 
@@ -270,9 +270,9 @@ partial class Module1
     internal static unsafe int cre(CAutoRipConfig* c) { return c->m_threadSettings[5]; }
 
     /** CRTMP3Stream quality of the last track: shoutcast, and broadcast. */
-    internal static unsafe int cqo(CRTMP3Stream* s, uint* a, uint* b, int* level) { return 0; }
+    internal static unsafe int RTMP3Stream_GetQuality(CRTMP3Stream* s, uint* a, uint* b, int* level) { return 0; }
 
-    internal static unsafe int cqp(CRTMP3Stream* s, uint* a, uint* b)
+    internal static unsafe int RTMP3Stream_GetBroadcastQuality(CRTMP3Stream* s, uint* a, uint* b)
     {
         *a = s->m_nQuality1;
         *b = s->m_nQuality2;
@@ -280,14 +280,14 @@ partial class Module1
     }
 
     /** CRippingThread: quality code of a quality result. */
-    internal static unsafe ushort buq(CRippingThread* t, int quality) { return (ushort)quality; }
+    internal static unsafe ushort RippingThread_GetQualityCode(CRippingThread* t, int quality) { return (ushort)quality; }
 
     /** CServerInfo::GetStreamType */
-    internal static unsafe uint cpx(int info) { return (uint)((CServerInfo*)(nint)info)->m_streamType; }
+    internal static unsafe uint ServerInfo_GetStreamType(int info) { return (uint)((CServerInfo*)(nint)info)->m_streamType; }
 
     /** Rippers running. */
-    internal static int cdj() { return RipperEngine.Rippers.Count; }
+    internal static int RipperList_GetCount() { return RipperEngine.Rippers.Count; }
 
     /** Wishlist's native SetAudioCore. */
-    internal static unsafe void chl(IAudioCore* audioCore) { RipperExpFn.SetAudioCore(audioCore); }
+    internal static unsafe void SetAudioCore(IAudioCore* audioCore) { RipperExpFn.SetAudioCore(audioCore); }
 }

@@ -50,8 +50,8 @@ public enum eServerStopCode { UserRequest, ConnectionLost }
 [StructLayout(LayoutKind.Explicit, Size = 12)]
 public struct CServerInfo
 {
-    [FieldOffset(0)] public ATL.ao m_strUID;
-    [FieldOffset(4)] public ATL.ao m_strRecordingJobComment;
+    [FieldOffset(0)] public ATL.CString m_strUID;
+    [FieldOffset(4)] public ATL.CString m_strRecordingJobComment;
     [FieldOffset(8)] public CSHServerInfo.StreamType m_streamType;
 }
 
@@ -150,15 +150,15 @@ public struct MP3_BUFFER
 
 /** The XML value converter. */
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-public struct au { }
+public struct XmlValueConverter { }
 
 // GCHandle holders (gcroot<T>): one 4-byte slot.
-[StructLayout(LayoutKind.Sequential, Size = 4)] public struct gw { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] public struct gx { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] public struct fd { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] public struct aw { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] public struct gl { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] public struct gk { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] public struct RadioBussinessLogicRoot { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] public struct RippingContextConfigRoot { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] public struct ManagedRadioBussinessLogicRoot { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] public struct WishesBussinessLogicRoot { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] public struct RadioDataModelRoot { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] public struct IntPtrRoot { }
 
 /** CMap<CString, ...>: count at +12, free list at +16; an association's next at +8. */
 [StructLayout(LayoutKind.Explicit, Size = 28)]
@@ -194,7 +194,7 @@ public struct gz
 [StructLayout(LayoutKind.Explicit, Size = 48)]
 public struct BroadcastTrackPosition
 {
-    [FieldOffset(0)] public ATL.ao CharacteristicSequence;
+    [FieldOffset(0)] public ATL.CString CharacteristicSequence;
     [FieldOffset(8)] public long Bytes;
     [FieldOffset(16)] public long ApproximateBytes;
     [FieldOffset(24)] public long Milliseconds;
@@ -206,19 +206,19 @@ public struct BroadcastTrackPosition
 [StructLayout(LayoutKind.Explicit, Size = 12)]
 public struct BroadcastTrackTags
 {
-    [FieldOffset(0)] public ATL.ao Artist;
-    [FieldOffset(4)] public ATL.ao Title;
+    [FieldOffset(0)] public ATL.CString Artist;
+    [FieldOffset(4)] public ATL.CString Title;
 }
 
 /** The base of every track event: five strings, the tags at +20, the position at +32. */
 [StructLayout(LayoutKind.Explicit, Size = 80)]
 public struct BroadcastTrackEvent_Base
 {
-    [FieldOffset(0)] public ATL.ao StreamId;
-    [FieldOffset(4)] public ATL.ao SongId;
-    [FieldOffset(8)] public ATL.ao Quality;
-    [FieldOffset(12)] public ATL.ao MedialoadItemId;
-    [FieldOffset(16)] public ATL.ao MedialoadItemWishlistUid;
+    [FieldOffset(0)] public ATL.CString StreamId;
+    [FieldOffset(4)] public ATL.CString SongId;
+    [FieldOffset(8)] public ATL.CString Quality;
+    [FieldOffset(12)] public ATL.CString MedialoadItemId;
+    [FieldOffset(16)] public ATL.CString MedialoadItemWishlistUid;
     [FieldOffset(20)] public BroadcastTrackTags Tags;
     [FieldOffset(32)] public BroadcastTrackPosition Position;
 }
@@ -263,12 +263,12 @@ public struct AutoRipFileProperties
 {
     public enum EncodeType { Mp3, Aac, Wma }
 
-    [FieldOffset(0)] public ATL.ao autoRipId;
-    [FieldOffset(4)] public ATL.ao performer;
-    [FieldOffset(8)] public ATL.ao title;
-    [FieldOffset(12)] public ATL.ao filePath;
-    [FieldOffset(16)] public ATL.ao songUID;
-    [FieldOffset(20)] public ATL.ao trackOccurenceUID;
+    [FieldOffset(0)] public ATL.CString autoRipId;
+    [FieldOffset(4)] public ATL.CString performer;
+    [FieldOffset(8)] public ATL.CString title;
+    [FieldOffset(12)] public ATL.CString filePath;
+    [FieldOffset(16)] public ATL.CString songUID;
+    [FieldOffset(20)] public ATL.CString trackOccurenceUID;
     [FieldOffset(24)] public long actualStartTime;
     [FieldOffset(32)] public long fileLen;
     [FieldOffset(40)] public bool hasRealignment;

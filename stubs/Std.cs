@@ -10,19 +10,19 @@ namespace std
 
     /** std::wstring: 16-byte buffer (8 characters) or heap pointer at 0, size at +16, capacity at +20. */
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    public struct ax { }
+    public struct wstring { }
 
     /** std::string: 16-byte buffer or heap pointer at 0, size at +16, capacity at +20. */
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    public struct cp { }
+    public struct basic_string { }
 
     /** std::string::iterator */
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    public struct eo { }
+    public struct string_iterator { }
 
     /** std::basic_streambuf: get area (+4 first, +20 next, +36 end) and put area (+8 first, +24 next, +40 end). */
     [StructLayout(LayoutKind.Explicit, Size = 56)]
-    public struct ew
+    public struct basic_streambuf
     {
         [FieldOffset(4)] public int _Gfirst;
         [FieldOffset(8)] public int _Pfirst;
@@ -34,25 +34,25 @@ namespace std
 
     /** std::basic_stringbuf: the stream buffer, then _Seekhigh at +56 and _Mystate at +60. */
     [StructLayout(LayoutKind.Sequential, Size = 64)]
-    public struct es { }
+    public struct basic_stringbuf { }
 
     [StructLayout(LayoutKind.Sequential, Size = 88)]
-    public struct ey { }
+    public struct basic_ios { }
 
     [StructLayout(LayoutKind.Sequential, Size = 192)]
-    public struct er { }
+    public struct basic_ostringstream { }
 
     [StructLayout(LayoutKind.Sequential, Size = 168)]
-    public struct ft { }
+    public struct basic_stringstream { }
 
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    public struct fe { }
+    public struct vector { }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    public struct ba { }
+    public struct list { }
 
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    public struct bc { }
+    public struct list_node { }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     public struct dc { }
@@ -64,7 +64,7 @@ namespace std
 namespace boost
 {
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    public struct at { }
+    public struct shared_ptr { }
 
     namespace detail
     {
@@ -76,8 +76,8 @@ namespace boost
 partial class Module1
 {
     /** basic_string::npos */
-    internal static readonly uint oc = uint.MaxValue;
-    internal static readonly uint tr = uint.MaxValue;
+    internal static readonly uint StringNpos = uint.MaxValue;
+    internal static readonly uint WStringNpos = uint.MaxValue;
 
     static unsafe void* StringData(void* self, uint bufferChars)
     {
@@ -131,41 +131,41 @@ partial class Module1
     }
 
     /** wstring::assign(const wchar_t*, size_type) */
-    internal static unsafe std.ax* bbr(std.ax* self, char* text, uint count)
+    internal static unsafe std.wstring* WString_Assign(std.wstring* self, char* text, uint count)
     {
         StringAssign(self, text, count, 2u, 8u);
         return self;
     }
 
     /** wstring::assign(const wstring&, size_type pos, size_type count) */
-    internal static unsafe std.ax* bbr(std.ax* self, std.ax* right, uint pos, uint count)
+    internal static unsafe std.wstring* WString_Assign(std.wstring* self, std.wstring* right, uint pos, uint count)
     {
         StringAssignFrom(self, right, pos, count, 2u, 8u);
         return self;
     }
 
     /** string::assign(const string&, size_type pos, size_type count) */
-    internal static unsafe std.cp* bby(std.cp* self, std.cp* right, uint pos, uint count)
+    internal static unsafe std.basic_string* String_Assign(std.basic_string* self, std.basic_string* right, uint pos, uint count)
     {
         StringAssignFrom(self, right, pos, count, 1u, 16u);
         return self;
     }
 
     /** string::_Tidy */
-    internal static unsafe void bcc(std.cp* self, bool built, uint newSize) { StringTidy(self, built, newSize, 1u, 16u); }
+    internal static unsafe void String_Tidy(std.basic_string* self, bool built, uint newSize) { StringTidy(self, built, newSize, 1u, 16u); }
 
     /** wstring::_Tidy */
-    internal static unsafe void bcj(std.ax* self, bool built, uint newSize) { StringTidy(self, built, newSize, 2u, 8u); }
+    internal static unsafe void WString_Tidy(std.wstring* self, bool built, uint newSize) { StringTidy(self, built, newSize, 2u, 8u); }
 
     /** basic_ostringstream / basic_stringstream / basic_ios destructors: the stand-in streams hold nothing to free. */
-    internal static unsafe void bfi(std.er* self) { }
+    internal static unsafe void OStringStream_Destroy(std.basic_ostringstream* self) { }
 
-    internal static unsafe void bhy(std.ft* self) { }
+    internal static unsafe void StringStream_Destroy(std.basic_stringstream* self) { }
 
-    internal static unsafe void cik(std.ey* self) { }
+    internal static unsafe void Ios_Destroy(std.basic_ios* self) { }
 
     /** basic_streambuf::setp */
-    internal static unsafe void chy(std.ew* self, sbyte* first, sbyte* last)
+    internal static unsafe void Streambuf_setp(std.basic_streambuf* self, sbyte* first, sbyte* last)
     {
         self->_Pfirst = (int)first;
         self->_Pnext = (int)first;
@@ -173,7 +173,7 @@ partial class Module1
     }
 
     /** basic_streambuf::setg */
-    internal static unsafe void cia(std.ew* self, sbyte* first, sbyte* next, sbyte* last)
+    internal static unsafe void Streambuf_setg(std.basic_streambuf* self, sbyte* first, sbyte* next, sbyte* last)
     {
         self->_Gfirst = (int)first;
         self->_Gnext = (int)next;
@@ -181,19 +181,19 @@ partial class Module1
     }
 
     /** basic_streambuf::egptr */
-    internal static unsafe sbyte* cib(std.ew* self) { return (sbyte*)(nint)self->_Gend; }
+    internal static unsafe sbyte* Streambuf_egptr(std.basic_streambuf* self) { return (sbyte*)(nint)self->_Gend; }
 
     /** basic_streambuf::epptr */
-    internal static unsafe sbyte* chz(std.ew* self) { return (sbyte*)(nint)self->_Pend; }
+    internal static unsafe sbyte* Streambuf_epptr(std.basic_streambuf* self) { return (sbyte*)(nint)self->_Pend; }
 
     /** basic_streambuf::eback */
-    internal static unsafe sbyte* cid(std.ew* self) { return (sbyte*)(nint)self->_Gfirst; }
+    internal static unsafe sbyte* Streambuf_eback(std.basic_streambuf* self) { return (sbyte*)(nint)self->_Gfirst; }
 
     /** basic_streambuf::pptr */
-    internal static unsafe sbyte* cii(std.ew* self) { return (sbyte*)(nint)self->_Pnext; }
+    internal static unsafe sbyte* Streambuf_pptr(std.basic_streambuf* self) { return (sbyte*)(nint)self->_Pnext; }
 
     /** boost::detail::sp_counted_base::release: use count at +4, weak count at +8. */
-    internal static unsafe void bce(int counted)
+    internal static unsafe void SharedCount_Release(int counted)
     {
         int* count = (int*)(nint)counted;
         if (--count[1] == 0 && --count[2] == 0)

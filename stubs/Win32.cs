@@ -137,7 +137,7 @@ partial class Module1
         }
     }
 
-    internal static unsafe bool FileExists(ATL.ao* path) { return File.Exists(GetText(path)); }
+    internal static unsafe bool FileExists(ATL.CString* path) { return File.Exists(GetText(path)); }
 
     internal static void Sleep(uint ms) { System.Threading.Thread.Sleep((int)ms); }
 

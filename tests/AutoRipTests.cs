@@ -93,7 +93,7 @@ public unsafe class AutoRipTests : IDisposable
         (ushort hi, eRecordRipType type)[] cases = { (1, eRecordRipType.Automatic), (2, eRecordRipType.WishHunting), (4, eRecordRipType.Manual), (8, eRecordRipType.Manual), (16, eRecordRipType.None) };
         foreach (var c in cases)
         {
-            Module1.bmx(Context, uid, RipperExpFn.MakeRipMode(c.hi, 64), true);
+            Module1.RippingThreadContext_ReportRecordState(Context, uid, RipperExpFn.MakeRipMode(c.hi, 64), true);
             Assert.Equal(c.type, Logic["s1"].RecordType);
         }
     }
@@ -185,35 +185,35 @@ public unsafe class AutoRipTests : IDisposable
         var uid = Native.Str("s1");
         var s = Logic["s1"];
 
-        Module1.bmk(ctx, uid);
-        Module1.bmp(ctx, uid, true, true, false);
-        Module1.bmr(ctx, uid, 7);
-        Module1.bms(ctx, uid, true);
-        Module1.bmt(ctx, uid, 4000000000u);
+        Module1.RippingThreadContext_AddFailedServer(ctx, uid);
+        Module1.RippingThreadContext_UpdateRipModeChanged(ctx, uid, true, true, false);
+        Module1.RippingThreadContext_UpdateServerStatus(ctx, uid, 7);
+        Module1.RippingThreadContext_UpdateJustStartedState(ctx, uid, true);
+        Module1.RippingThreadContext_UpdateDownloadedBytes(ctx, uid, 4000000000u);
         var buffer = Native.Block(40u);
-        Module1.bmo(ctx, (MP3_BUFFER*)buffer);
+        Module1.RippingThreadContext_PlayMp3Buffer(ctx, (MP3_BUFFER*)buffer);
         Assert.Equal((nuint)buffer, Win32.Posted.Last().wParam);
         Assert.True(s.Failed && s.Recording && s.Continuous && !s.Playing && s.JustStarted);
         Assert.Equal(7, s.Status);
         Assert.Equal(4000000000L, s.Bytes);
 
         var track = (CCutTrack*)Native.Block(128u);
-        Module1.cgt((ATL.ao*)((byte*)track + 80), Native.Str("song"));
-        Module1.cgt((ATL.ao*)((byte*)track + 112), Native.Str("Artist"));
-        Module1.cgt((ATL.ao*)((byte*)track + 116), Native.Str("Title"));
-        Module1.bmq(ctx, uid, track, true, false);
+        Module1.CString_Assign((ATL.CString*)((byte*)track + 80), Native.Str("song"));
+        Module1.CString_Assign((ATL.CString*)((byte*)track + 112), Native.Str("Artist"));
+        Module1.CString_Assign((ATL.CString*)((byte*)track + 116), Native.Str("Title"));
+        Module1.RippingThreadContext_UpdateTrackName(ctx, uid, track, true, false);
         Assert.Equal(("Artist", "Title", "song", true, false), (s.Track.artist, s.Track.title, s.Track.songId, s.Track.isStarting, s.Track.isContinous));
 
         var pos = (BroadcastTrackPosition*)Native.Block(48u);
-        Module1.cgt(&pos->CharacteristicSequence, Native.Str("seq"));
+        Module1.CString_Assign(&pos->CharacteristicSequence, Native.Str("seq"));
         pos->Bytes = 1; pos->ApproximateBytes = 2; pos->Milliseconds = 3; pos->Samples = 4; pos->Frame = 5; pos->dwFlags = 6;
-        Module1.bnb(ctx, uid, Native.Str("http://m"), Native.Str("icy"), 99ul, true, 3);
-        Module1.bnc(ctx, uid, Native.Str("eof"), Native.Str("http://m"), 3);
-        Module1.bnd(ctx, uid, Native.Str("http://m"), Native.Str("404"), 4);
-        Module1.bne(ctx, uid, Native.Str("A - T"), pos, 4);
-        Module1.bnf(ctx, uid, Native.Str("song"), pos, Native.Str("good"), 30, 4);
-        Module1.bng(ctx, uid, Native.Str("song"), pos, Native.Str("good"), 15, 4);
-        Module1.bni(ctx, uid, Native.Str("song"), Native.Str("item"), Native.Str("wish"));
+        Module1.RippingThreadContext_ReportBroadcastStreamConnectionSucceeded(ctx, uid, Native.Str("http://m"), Native.Str("icy"), 99ul, true, 3);
+        Module1.RippingThreadContext_ReportBroadcastStreamConnectionEnded(ctx, uid, Native.Str("eof"), Native.Str("http://m"), 3);
+        Module1.RippingThreadContext_ReportBroadcastStreamConnectionFailed(ctx, uid, Native.Str("http://m"), Native.Str("404"), 4);
+        Module1.RippingThreadContext_ReportBroadcastTagChanged(ctx, uid, Native.Str("A - T"), pos, 4);
+        Module1.RippingThreadContext_ReportBroadcastTrackCutBegin(ctx, uid, Native.Str("song"), pos, Native.Str("good"), 30, 4);
+        Module1.RippingThreadContext_ReportBroadcastTrackCutEnd(ctx, uid, Native.Str("song"), pos, Native.Str("good"), 15, 4);
+        Module1.RippingThreadContext_ReportCutEndFailed(ctx, uid, Native.Str("song"), Native.Str("item"), Native.Str("wish"));
         Assert.Equal(new[] { "connected http://m icy 99 3 True", "ended eof http://m 3", "failed http://m 404 4", "tag A - T 4",
             "cut begin song good 30 4", "cut end song good 15 4", "cut end failed song item wish" }, s.Events);
         Assert.Equal(("seq", 1L, 2L, 3L, 4L, 5, 6), (s.Position.characteristicSequence, s.Position.sequenceOffset, s.Position.bytecount,
@@ -222,9 +222,9 @@ public unsafe class AutoRipTests : IDisposable
         var param = Native.Block(48u);
         *(int*)param = (int)ContinuousTrackEndInfo.StreamType.Broadcast;
         *(int*)(param + 16) = 128;
-        Module1.cgt((ATL.ao*)(param + 8), Native.Str("Station"));
-        Module1.cgt((ATL.ao*)(param + 24), Native.Str("T1"));
-        Module1.bmm(ctx, (AudioCutterCore.ACStreamParams*)param, uid, Native.Str("/tmp/f.mp3"), 10L, 20L);
+        Module1.CString_Assign((ATL.CString*)(param + 8), Native.Str("Station"));
+        Module1.CString_Assign((ATL.CString*)(param + 24), Native.Str("T1"));
+        Module1.RippingThreadContext_OnContinousRippingEnd(ctx, (AudioCutterCore.ACStreamParams*)param, uid, Native.Str("/tmp/f.mp3"), 10L, 20L);
         var end = s.ContinuousEnd;
         Assert.Equal(("T1", 128, "Station", "/tmp/f.mp3", 10L, 20L, ContinuousTrackEndInfo.StreamType.Broadcast, ""),
             (end.tormeraID, end.bitrate, end.stationName, end.filePath, end.startTime, end.endTime, end.streamType, end.year));
@@ -237,8 +237,8 @@ public unsafe class AutoRipTests : IDisposable
         RipperEngine.Config->m_bStopIfTrackIsTooLong = 1;
         RipperEngine.Config->m_nStopIfTrackIsLongerThan = 900;
         RipperEngine.Config->m_bStopIfStationIsFarEast = 0;
-        Assert.True(Module1.bmg(Context));
-        Assert.Equal(900, Module1.bmf(Context));
-        Assert.False(Module1.bmh(Context));
+        Assert.True(Module1.RippingThreadContext_StopIfTrackIsTooLong(Context));
+        Assert.Equal(900, Module1.RippingThreadContext_StopIfTrackIsLongerThan(Context));
+        Assert.False(Module1.RippingThreadContext_StopIfStationIsFarEast(Context));
     }
 }

@@ -19,9 +19,9 @@ public unsafe class NativeTests
     static BroadcastTrackEvent_Base* NewEvent(uint size)
     {
         var e = (BroadcastTrackEvent_Base*)Native.Block(size);
-        Module1.cgt(&e->StreamId, Native.Str("s1"));
-        Module1.cgt(&e->Tags.Title, Native.Str("Title"));
-        Module1.cgt(&e->Position.CharacteristicSequence, Native.Str("seq"));
+        Module1.CString_Assign(&e->StreamId, Native.Str("s1"));
+        Module1.CString_Assign(&e->Tags.Title, Native.Str("Title"));
+        Module1.CString_Assign(&e->Position.CharacteristicSequence, Native.Str("seq"));
         e->Position.Bytes = 10;
         e->Position.Frame = 3;
         return e;
@@ -46,7 +46,7 @@ public unsafe class NativeTests
         var props = (AutoRipFileProperties*)Native.Block(208u);
         string[] texts = { "s1", "Artist", "Title", "/music/a.mp3", "song", "occ" };
         for (int i = 0; i < texts.Length; i++)
-            Module1.cgt((ATL.ao*)((byte*)props + 4 * i), Native.Str(texts[i]));
+            Module1.CString_Assign((ATL.CString*)((byte*)props + 4 * i), Native.Str(texts[i]));
         props->actualStartTime = 1000;
         props->fileLen = 5000;
         int live = NativeHeap.Live;
@@ -77,7 +77,7 @@ public unsafe class NativeTests
         Assert.Equal((short)0, o->status);
         Assert.Equal(("s1", "song", "good", "A", "T", true, false), (Native.Text(&o->Base.StreamId), Native.Text(&o->Base.SongId),
             Native.Text(&o->Base.Quality), Native.Text(&o->Base.Tags.Artist), Native.Text(&o->Base.Tags.Title), o->silenceDetection, o->fingerprintCutting));
-        var back = Module1.bna(&o->Base.Position);
+        var back = Module1.ToManagedTrackPosition(&o->Base.Position);
         Assert.Equal(("seq", 1L, 2L, 3L, 4L, 5, 6), (back.characteristicSequence, back.sequenceOffset, back.bytecount, back.bytecountLocal, back.time, back.pollutedPart, back.pollutedPartMs));
 
         e.status = "ThrowAway";
@@ -99,7 +99,7 @@ public unsafe class NativeTests
         Assert.Equal(0, Module1.RippingThread_PostTrackEndFingerprint((CRippingThread*)thread, (BroadcastTrackEnd_Fingerprint_Event*)fingerprint));
         tagMSG msg = Win32.Posted.Last();
         var copy = (BroadcastTrackEvent_Base*)msg.lParam;
-        Assert.Equal((77u, Module1.aml, 1, 5), (msg.threadId, msg.message, *(int*)((byte*)copy + 80), *(int*)((byte*)copy + 100)));
+        Assert.Equal((77u, Module1.TrackEndFingerprintMessage, 1, 5), (msg.threadId, msg.message, *(int*)((byte*)copy + 80), *(int*)((byte*)copy + 100)));
         Assert.True(copy != fingerprint);
         AssertEventCopied(copy);
 
@@ -109,14 +109,14 @@ public unsafe class NativeTests
         Module1.RippingThread_OnTrackEnd((CRippingThread*)thread, end);
         msg = Win32.Posted.Last();
         var endCopy = (BroadcastTrackEndEvent*)msg.lParam;
-        Assert.Equal((Module1.amp, 1.5f, -3f, 1, (sbyte)0), (msg.message, endCopy->VolumeChange, endCopy->AverageRMSLevel, ((CRipperBase*)thread)->m_nTracksEnded, ((CRipperBase*)thread)->m_bInTrack));
+        Assert.Equal((Module1.TrackEndMessage, 1.5f, -3f, 1, (sbyte)0), (msg.message, endCopy->VolumeChange, endCopy->AverageRMSLevel, ((CRipperBase*)thread)->m_nTracksEnded, ((CRipperBase*)thread)->m_bInTrack));
         AssertEventCopied(&endCopy->Base);
 
         var local = Native.Block(16u);
         *(int*)local = (int)endCopy;
         *(long*)(local + 8) = 9;
         int live = NativeHeap.Live;
-        Module1.btn((Local_BroadcastTrackEndEvent*)local);
+        Module1.LocalTrackEndEvent_Destroy((Local_BroadcastTrackEndEvent*)local);
         Assert.Equal((live - 4, 0L), (NativeHeap.Live, *(long*)(local + 8)));
     }
 
@@ -124,14 +124,14 @@ public unsafe class NativeTests
     public void BeginEventCopyTakesEveryField()
     {
         var source = NewEvent(108u);
-        Module1.cgt((ATL.ao*)((byte*)source + 80), Native.Str("cut"));
+        Module1.CString_Assign((ATL.CString*)((byte*)source + 80), Native.Str("cut"));
         *((byte*)source + 84) = 1;
         *(int*)((byte*)source + 88) = 2;
         *(int*)((byte*)source + 96) = 3;
         *(int*)((byte*)source + 100) = 4;
-        Module1.cgt((ATL.ao*)((byte*)source + 104), Native.Str("fp"));
+        Module1.CString_Assign((ATL.CString*)((byte*)source + 104), Native.Str("fp"));
         var target = (BroadcastTrackEvent_Base*)Native.Block(108u);
-        Assert.True(Module1.bvg((BroadcastTrackBegin_Fingerprint_Event*)target, (BroadcastTrackBegin_Fingerprint_Event*)source) == target);
+        Assert.True(Module1.CopyTrackBeginFingerprintEvent((BroadcastTrackBegin_Fingerprint_Event*)target, (BroadcastTrackBegin_Fingerprint_Event*)source) == target);
         AssertEventCopied(target);
         byte* t = (byte*)target;
         Assert.Equal(("cut", (byte)1, 2, 3, 4, "fp"), (Native.Text(t + 80), t[84], *(int*)(t + 88), *(int*)(t + 96), *(int*)(t + 100), Native.Text(t + 104)));
@@ -148,8 +148,8 @@ public unsafe class NativeTests
             tracks[i] = (byte)i;
         Module1.SerializeElements(ar, (Local_BroadcastTrackEndEvent**)values, 3);
         Module1.SerializeElements(ar, (Local_BroadcastTrackBeginEvent**)values, 3);
-        Module1.bsv(ar, (CCutTrack*)tracks, 2);
-        Module1.bsw(ar, (BroadcastTrackBegin_Fingerprint_Event**)values, 3);
+        Module1.SerializeElements(ar, (CCutTrack*)tracks, 2);
+        Module1.SerializeElements(ar, (BroadcastTrackBegin_Fingerprint_Event**)values, 3);
         Assert.Equal(24u + 256u + 12u, ar->m_nSize);
 
         ar->m_nMode = 1;
@@ -158,8 +158,8 @@ public unsafe class NativeTests
         byte* loaded = Native.Block(256u);
         Module1.SerializeElements(ar, (Local_BroadcastTrackEndEvent**)ends, 3);
         Module1.SerializeElements(ar, (Local_BroadcastTrackBeginEvent**)begins, 3);
-        Module1.bsv(ar, (CCutTrack*)loaded, 2);
-        Module1.bsw(ar, (BroadcastTrackBegin_Fingerprint_Event**)fingerprints, 3);
+        Module1.SerializeElements(ar, (CCutTrack*)loaded, 2);
+        Module1.SerializeElements(ar, (BroadcastTrackBegin_Fingerprint_Event**)fingerprints, 3);
         Assert.Equal(new[] { 1, 2, 3, 1, 2, 3, 1, 2, 3 }, new[] { ends[0], ends[1], ends[2], begins[0], begins[1], begins[2], fingerprints[0], fingerprints[1], fingerprints[2] });
         Assert.Equal(Enumerable.Range(0, 256).Select(i => (byte)i), Enumerable.Range(0, 256).Select(i => loaded[i]));
     }
@@ -171,13 +171,13 @@ public unsafe class NativeTests
         int* values = (int*)Native.Block(8u);
         Module1.SerializeElements(ar, (Local_BroadcastTrackEndEvent**)values, 1);
         Assert.Throws<ArgumentException>(() => Module1.SerializeElements(ar, (Local_BroadcastTrackEndEvent**)null, 1));
-        Assert.Throws<ArgumentException>(() => Module1.bsv(ar, null, 1));
+        Assert.Throws<ArgumentException>(() => Module1.SerializeElements(ar, (CCutTrack*)null, 1));
         ar->m_nMode = 1;
         ar->m_nPos = 0;
         var e = Assert.Throws<IOException>(() => Module1.SerializeElements(ar, (Local_BroadcastTrackBeginEvent**)values, 2));
         Assert.Equal(3, e.HResult);
         ar->m_nPos = 0;
-        Assert.Throws<IOException>(() => Module1.bsw(ar, (BroadcastTrackBegin_Fingerprint_Event**)values, 2));
+        Assert.Throws<IOException>(() => Module1.SerializeElements(ar, (BroadcastTrackBegin_Fingerprint_Event**)values, 2));
     }
 
     static byte[] Bytes(sbyte* p)
@@ -192,7 +192,7 @@ public unsafe class NativeTests
     public void TextConversionsConvertByCodePage()
     {
         string text = new string('x', 30) + "Grüße aus Köln";
-        var w2a = (ATL.az*)Native.Block(132u);
+        var w2a = (ATL.CW2A*)Native.Block(132u);
         fixed (char* p = text)
         {
             Module1.W2AConversion_Init(w2a, p, 65001u);
@@ -209,7 +209,7 @@ public unsafe class NativeTests
         Module1.W2AConversion_Init(w2a, null, 65001u);
         Assert.True(*(sbyte**)w2a == null);
 
-        var a2w = (ATL.dx*)Native.Block(260u);
+        var a2w = (ATL.CA2W*)Native.Block(260u);
         string longText = new string('y', 200) + "ß";
         byte[] latin = Encoding.GetEncoding(28591).GetBytes(longText + "\0");
         fixed (byte* p = latin)
@@ -274,7 +274,7 @@ public unsafe class NativeTests
         fixed (char* ac = "ac")
         fixed (char* high = "\u8000")
         {
-            Assert.Equal(new[] { -1, 1, 0, 1 }, new[] { Module1.btb(ab, ac, 2u), Module1.btb(ac, ab, 2u), Module1.btb(ab, ac, 1u), Module1.btb(high, ab, 1u) });
+            Assert.Equal(new[] { -1, 1, 0, 1 }, new[] { Module1.CompareChars(ab, ac, 2u), Module1.CompareChars(ac, ab, 2u), Module1.CompareChars(ab, ac, 1u), Module1.CompareChars(high, ab, 1u) });
         }
     }
 
@@ -282,11 +282,11 @@ public unsafe class NativeTests
     public void DeletingAFileRetriesThreeTimesBeforeGivingUp()
     {
         string path = Path.GetTempFileName();
-        Module1.bqt(null, Native.Str(path));
+        Module1.Ripper_DeleteFile(null, Native.Str(path));
         Assert.False(File.Exists(path));
 
         var watch = Stopwatch.StartNew();
-        Module1.bqt(null, Native.Str("/proc/version"));
+        Module1.Ripper_DeleteFile(null, Native.Str("/proc/version"));
         Assert.True(watch.ElapsedMilliseconds >= 55);
         Assert.True(File.Exists("/proc/version"));
     }

@@ -9,8 +9,8 @@ public unsafe class StartupTests
     {
         Assert.Equal(1, Module1._initatexit_m());
         Assert.True(Module1.IsLockCreated());
-        Assert.True(Module1.ayw != null && Module1.aza == Module1.ayw);
-        Assert.Equal(32u, Module1.ayx);
+        Assert.True(Module1.__onexitbegin_m != null && Module1.__onexitend_m == Module1.__onexitbegin_m);
+        Assert.Equal(32u, Module1.__exit_list_size);
         Assert.True(Module1.TryEnterLock() && Module1.TryExitLock());
 
         Module1.UninitializeLock();

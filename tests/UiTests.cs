@@ -9,7 +9,7 @@ public unsafe class UiTests
     {
         var dlg = Native.Block(484u);
         var item = Native.Block(8u);
-        Module1.cgt((ATL.ao*)item, Native.Str("Jazz FM"));
+        Module1.CString_Assign((ATL.CString*)item, Native.Str("Jazz FM"));
         *(int*)(item + 4) = 128;
         Module1.DlgStation_SetStation((CDlgStation*)dlg, (CShoutcastItem*)item);
         Assert.Equal(("Jazz FM", 128), (Native.Text(dlg + 464), *(int*)(dlg + 472)));
@@ -25,7 +25,7 @@ public unsafe class UiTests
         Assert.Equal("http://jazz", Native.Text(dlg + 476));
 
         nint combo = (nint)((CWnd*)(dlg + 168))->m_hWnd;
-        var ok = (nint)Module1.cjj((CWnd*)dlg, 1);
+        var ok = (nint)Module1.CWnd_GetDlgItem((CWnd*)dlg, 1);
         Win32.Replies[(combo, 327u)] = -1;
         Module1.DlgStation_UpdateControls((CDlgStation*)dlg);
         Assert.Equal(("Select a station from the list.", false), (Native.Text(dlg + 468), Mfc.Enabled[ok]));

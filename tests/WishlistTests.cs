@@ -20,7 +20,7 @@ public unsafe class WishlistTests
         Assert.True(host.WishesTab.StartedUp);
         Assert.Equal(audioCore, (IntPtr)RipperEngine.AudioCore);
         Assert.Null(collector.AutoRipper4TrackCutRealignmentManager);
-        Assert.Same(host.WishesTab, Module1.GetBussinessLogic((aw*)((byte*)RipperEngine.MusicFinderTab + 8)));
+        Assert.Same(host.WishesTab, Module1.GetBussinessLogic((WishesBussinessLogicRoot*)((byte*)RipperEngine.MusicFinderTab + 8)));
         component.close();
         Assert.Equal(0, *(int*)((byte*)RipperEngine.MusicFinderTab + 8));
     }
@@ -29,7 +29,7 @@ public unsafe class WishlistTests
     public void RevertReRunsTheLastSearchByItsType()
     {
         var tab = RipperExpFn.CMusicFinderTab_Create();
-        Module1.cgt((ATL.ao*)((byte*)tab + 12), Native.Str("Queen"));
+        Module1.CString_Assign((ATL.CString*)((byte*)tab + 12), Native.Str("Queen"));
         *((byte*)tab + 20) = 1;
         int count = RipperEngine.Log.Count;
         (int type, string search)[] cases = { (1, "SearchByStation Queen True"), (2, "SearchByPlaylist Queen"), (0, null) };

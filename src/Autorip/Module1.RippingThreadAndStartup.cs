@@ -11,23 +11,23 @@ internal partial class Module1
 {
     internal static unsafe BroadcastTrackEvent_Base* CopyTrackEventBase(BroadcastTrackEvent_Base* target, BroadcastTrackEvent_Base* source)
     {
-        cgt((ATL.CString*)target, (ATL.CString*)source);
-        cgt((ATL.CString*)((nint)target + 4), (ATL.CString*)((nint)source + 4));
-        cgt((ATL.CString*)((nint)target + 8), (ATL.CString*)((nint)source + 8));
-        cgt((ATL.CString*)((nint)target + 12), (ATL.CString*)((nint)source + 12));
-        cgt((ATL.CString*)((nint)target + 16), (ATL.CString*)((nint)source + 16));
+        CString_Assign((ATL.CString*)target, (ATL.CString*)source);
+        CString_Assign((ATL.CString*)((nint)target + 4), (ATL.CString*)((nint)source + 4));
+        CString_Assign((ATL.CString*)((nint)target + 8), (ATL.CString*)((nint)source + 8));
+        CString_Assign((ATL.CString*)((nint)target + 12), (ATL.CString*)((nint)source + 12));
+        CString_Assign((ATL.CString*)((nint)target + 16), (ATL.CString*)((nint)source + 16));
         BroadcastTrackTags* targetTags;
         BroadcastTrackTags* sourceTags = (BroadcastTrackTags*)((nint)source + 20);
         targetTags = (BroadcastTrackTags*)((nint)target + 20);
-        cgt((ATL.CString*)targetTags, (ATL.CString*)sourceTags);
-        cgt((ATL.CString*)((nint)targetTags + 4), (ATL.CString*)((nint)sourceTags + 4));
+        CString_Assign((ATL.CString*)targetTags, (ATL.CString*)sourceTags);
+        CString_Assign((ATL.CString*)((nint)targetTags + 4), (ATL.CString*)((nint)sourceTags + 4));
         CopyTrackPosition((BroadcastTrackPosition*)((nint)target + 32), (BroadcastTrackPosition*)((nint)source + 32));
         BroadcastTrackEvent_Base* result = target;
         return result;
     }
     internal static unsafe BroadcastTrackPosition* CopyTrackPosition(BroadcastTrackPosition* target, BroadcastTrackPosition* source)
     {
-        cgt((ATL.CString*)target, (ATL.CString*)source);
+        CString_Assign((ATL.CString*)target, (ATL.CString*)source);
         target->Bytes = source->Bytes;
         target->ApproximateBytes = source->ApproximateBytes;
         target->Milliseconds = source->Milliseconds;
@@ -41,7 +41,7 @@ internal partial class Module1
     {
         CRipperBase* ripper;
         ripper = (CRipperBase*)((nint)thread + 72);
-        brj(ripper, beginEvent);
+        Ripper_OnTrackBeginFingerprint(ripper, beginEvent);
     }
     internal static unsafe int RippingThread_PostTrackEndFingerprint(CRippingThread* thread, BroadcastTrackEnd_Fingerprint_Event* endEvent)
     {
@@ -55,7 +55,7 @@ internal partial class Module1
         {
             if (memory != null)
             {
-                bns((BroadcastTrackEvent_Base*)memory);
+                TrackEvent_Construct((BroadcastTrackEvent_Base*)memory);
                 copy = memory;
             }
             else
@@ -72,7 +72,7 @@ internal partial class Module1
             }
         }
         CopyTrackEndFingerprintEvent(copy, endEvent);
-        message = aml;
+        message = TrackEndFingerprintMessage;
         PostThreadMessageW(*(UInt32*)((nint)thread - 72 + 48), message, 0, copy);
         return 0;
     }
@@ -90,13 +90,13 @@ internal partial class Module1
     {
         CRipperBase* ripper;
         ripper = (CRipperBase*)((nint)thread + 72);
-        bro(ripper, endEvent);
+        Ripper_OnTrackEndFingerprint(ripper, endEvent);
     }
     internal static unsafe void RippingThread_OnTrackEnd(CRippingThread* thread, BroadcastTrackEndEvent* ev)
     {
         CRipperBase* ripper;
         ripper = (CRipperBase*)((nint)thread - 72 + 72);
-        brl(ripper, ev);
+        Ripper_OnTrackEnd(ripper, ev);
         BroadcastTrackEndEvent* memory;
         BroadcastTrackEndEvent* copy;
         bool constructed;
@@ -107,7 +107,7 @@ internal partial class Module1
         {
             if (memory != null)
             {
-                bns((BroadcastTrackEvent_Base*)memory);
+                TrackEvent_Construct((BroadcastTrackEvent_Base*)memory);
                 copy = memory;
             }
             else
@@ -127,29 +127,29 @@ internal partial class Module1
         copy->VolumeChange = ev->VolumeChange;
         copy->PeakLevel = ev->PeakLevel;
         copy->AverageRMSLevel = ev->AverageRMSLevel;
-        message = amp;
+        message = TrackEndMessage;
         PostThreadMessageW(*(UInt32*)((nint)thread - 72 + 48), message, 0, copy);
     }
     internal static unsafe void FreeAssoc(hg* map, hg.CAssoc* assoc)
     {
-        cgu((ATL.CString*)assoc);
+        CString_Destroy((ATL.CString*)assoc);
         assoc->pNext = map->m_pFreeList;
         map->m_pFreeList = assoc;
         map->m_nCount--;
         if (map->m_nCount == 0)
         {
-            bwj(map);
+            RemoveAll(map);
         }
     }
     internal static unsafe void FreeAssoc(hh* map, hh.CAssoc* assoc)
     {
-        cgu((ATL.CString*)assoc);
+        CString_Destroy((ATL.CString*)assoc);
         assoc->pNext = map->m_pFreeList;
         map->m_pFreeList = assoc;
         map->m_nCount--;
         if (map->m_nCount == 0)
         {
-            bwn(map);
+            RemoveAll(map);
         }
     }
     internal static unsafe void SerializeElements(CArchive* ar, Local_BroadcastTrackEndEvent** pElements, int nCount)
@@ -166,7 +166,7 @@ internal partial class Module1
             while (remaining > 0)
             {
                 var chunk = remaining < 536870911 ? remaining : 536870911;
-                cos(ar, buffer, chunk * 4);
+                CArchive_Write(ar, buffer, chunk * 4);
                 remaining = remaining - chunk;
                 buffer = buffer + chunk;
             }
@@ -180,7 +180,7 @@ internal partial class Module1
             {
                 var chunk = remaining < 536870911 ? remaining : 536870911;
                 var bytes = chunk * 4;
-                var bytesRead = cor(ar, buffer, bytes);
+                var bytesRead = CArchive_Read(ar, buffer, bytes);
                 if (bytesRead != bytes)
                 {
                     AfxThrowArchiveException(3, null);
@@ -204,7 +204,7 @@ internal partial class Module1
             while (remaining > 0)
             {
                 var chunk = remaining < 536870911 ? remaining : 536870911;
-                cos(ar, buffer, chunk * 4);
+                CArchive_Write(ar, buffer, chunk * 4);
                 remaining = remaining - chunk;
                 buffer = buffer + chunk;
             }
@@ -218,7 +218,7 @@ internal partial class Module1
             {
                 var chunk = remaining < 536870911 ? remaining : 536870911;
                 var bytes = chunk * 4;
-                var bytesRead = cor(ar, buffer, bytes);
+                var bytesRead = CArchive_Read(ar, buffer, bytes);
                 if (bytesRead != bytes)
                 {
                     AfxThrowArchiveException(3, null);
@@ -243,7 +243,7 @@ internal partial class Module1
     internal static unsafe CRuntimeClass* GetRuntimeClass()
     {
         CRuntimeClass* runtimeClass;
-        runtimeClass = crv();
+        runtimeClass = CWinThread_GetThisClass();
         return runtimeClass;
     }
     internal static unsafe int RippingThread2_AlwaysOne(CRippingThread2* thread)
@@ -254,29 +254,29 @@ internal partial class Module1
     internal static unsafe int RippingThread2_ExitInstance(CRippingThread2* thread)
     {
         int result;
-        result = crp((CWinThread*)thread);
+        result = CWinThread_ExitInstance((CWinThread*)thread);
         return result;
     }
     internal static unsafe AFX_MSGMAP* RippingThread2_GetMessageMap(CRippingThread2* thread)
     {
         AFX_MSGMAP* messageMap;
-        messageMap = bxx();
+        messageMap = RippingThread2_GetThisMessageMap();
         return messageMap;
     }
     internal static unsafe void RippingThread2_BaseCleanup(CRippingThread2* thread)
     {
-        crm((CWinThread*)thread);
+        CWinThread_Destroy((CWinThread*)thread);
     }
     internal static unsafe void RippingThread2_PostRipModeChange(CRippingThread2* thread, UInt32 newRipMode)
     {
         UInt32 message;
-        message = aox;
+        message = RipModeChangeMessage2;
         PostThreadMessageW(*(UInt32*)((nint)thread - 72 + 48), message, newRipMode, 0);
     }
     internal static unsafe tWAVEFORMATEX* RippingThread2_GetWaveFormat(CRippingThread2* thread)
     {
         tWAVEFORMATEX* format;
-        format = crx(*(Int32*)((nint)thread - 72 + 652));
+        format = GetWaveFormat(*(Int32*)((nint)thread - 72 + 652));
         return format;
     }
     internal static unsafe UInt32 RippingThread2_GetThreadId(CRippingThread2* thread)
@@ -297,7 +297,7 @@ internal partial class Module1
         {
             if (memory != null)
             {
-                bns((BroadcastTrackEvent_Base*)memory);
+                TrackEvent_Construct((BroadcastTrackEvent_Base*)memory);
                 copy = memory;
             }
             else
@@ -314,18 +314,18 @@ internal partial class Module1
             }
         }
         CopyTrackEndFingerprintEvent(copy, endEvent);
-        message = aon;
+        message = TrackEndFingerprintMessage2;
         PostThreadMessageW(*(UInt32*)((nint)thread - 72 + 48), message, 0, copy);
         return 0;
     }
     internal static unsafe void RegisterExitCallback()
     {
-        _atexit_m((delegate*<void>)(&cac));
+        _atexit_m((delegate*<void>)(&ModuleExitCallback));
     }
     internal static unsafe int GetConfigInt(ATL.CString* key)
     {
         int retValue;
-        var value = new string(cgr((ATL.ay*)(nint)key));
+        var value = new string(CSimpleString_GetString((ATL.CSimpleString*)(nint)key));
         retValue = BelsaTra.BaseServicesNet.Config.Instance.GetInt(value);
         return retValue;
     }
@@ -364,19 +364,19 @@ internal partial class Module1
     }
     internal static void ThrowNestedModuleLoadException(System.Exception innerException, System.Exception nestedException)
     {
-        throw new b.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
     internal static void ThrowModuleLoadException(string errorMessage)
     {
-        throw new b.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
     internal static void ThrowModuleLoadException(string errorMessage, System.Exception innerException)
     {
-        throw new b.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
     internal static void RegisterModuleUninitializer(System.EventHandler handler)
     {
-        b.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
     [System.Security.SecuritySafeCritical]
     internal static unsafe System.Guid ToGuid(_GUID* guid)
@@ -401,47 +401,47 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool NeedsNativeInitialization()
     {
-        bool needed = (cdz() && !ayf) || (cea() && !aym && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
+        bool needed = (__scrt_is_managed_app() && !s_managedAppInitialized) || (__scrt_is_user_dll() && !s_userDllInitialized && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
         return needed;
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool GetInitializationFlag()
     {
-        return ayd;
+        return s_initialized;
     }
     internal static void ResetExitRegistration()
     {
-        ayh = 0;
+        s_exitRegistered = 0;
     }
     internal static void ResetUninitializeCalled()
     {
-        ayb = 0;
+        s_uninitializeCalled = 0;
     }
     internal static void ResetModuleFlag()
     {
-        ayk = false;
+        s_moduleFlag = false;
     }
     internal static void ResetInitializationProgress1()
     {
-        ayl = b.Progress.NotStarted;
+        s_initializationProgress1 = CrtImplementationDetails.Progress.NotStarted;
     }
     internal static void ResetInitializationProgress2()
     {
-        ayi = b.Progress.NotStarted;
+        s_initializationProgress2 = CrtImplementationDetails.Progress.NotStarted;
     }
     internal static void ResetInitializationProgress3()
     {
-        axz = b.Progress.NotStarted;
+        s_initializationProgress3 = CrtImplementationDetails.Progress.NotStarted;
     }
     internal static void ResetInitializationProgress4()
     {
-        ayc = b.Progress.NotStarted;
+        s_initializationProgress4 = CrtImplementationDetails.Progress.NotStarted;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe void InitializeDefaultAppDomain(b.LanguageSupport* support)
+    internal static unsafe void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* support)
     {
-        SetHandleString((ll*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        ced();
+        SetHandleString((StringRoot*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        DoDllLanguageSupportValidation();
     }
     [System.Security.SecurityCritical]
     internal static void RunAppExitCallback()
@@ -452,14 +452,14 @@ internal partial class Module1
     internal static unsafe int NativeExitCallback(void* cookie)
     {
         _exit_callback();
-        ayf = false;
-        if (ayj)
+        s_managedAppInitialized = false;
+        if (s_cexitNeeded)
         {
             _cexit();
             __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-            ayj = false;
+            s_cexitNeeded = false;
         }
-        aym = false;
+        s_userDllInitialized = false;
         return 0;
     }
     [System.Security.SecurityCritical]
@@ -467,28 +467,28 @@ internal partial class Module1
     [ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     internal static void OnDomainUnload(object A_0, System.EventArgs A_1)
     {
-        if (ayh != 0 && Interlocked.Exchange(ref ayb, 1) == 0)
+        if (s_exitRegistered != 0 && Interlocked.Exchange(ref s_uninitializeCalled, 1) == 0)
         {
-            bool lastReference = Interlocked.Decrement(ref ayg) == 0;
+            bool lastReference = Interlocked.Decrement(ref s_domainReferences) == 0;
             RunAppExitCallback();
             if (lastReference)
             {
-                ceu();
+                UninitializeAppDomainFinished();
             }
         }
     }
     [DebuggerStepThrough]
     [ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     [System.Security.SecurityCritical]
-    internal static unsafe void Cleanup(b.LanguageSupport* support, System.Exception innerException)
+    internal static unsafe void Cleanup(CrtImplementationDetails.LanguageSupport* support, System.Exception innerException)
     {
         try
         {
-            bool lastReference = Interlocked.Decrement(ref ayg) == 0;
+            bool lastReference = Interlocked.Decrement(ref s_domainReferences) == 0;
             RunAppExitCallback();
             if (lastReference)
             {
-                ceu();
+                UninitializeAppDomainFinished();
             }
         }
         catch (System.Exception primary)
@@ -501,34 +501,34 @@ internal partial class Module1
         }
     }
     [System.Security.SecurityCritical]
-    internal static unsafe b.LanguageSupport* LanguageSupport_Construct(b.LanguageSupport* support)
+    internal static unsafe CrtImplementationDetails.LanguageSupport* LanguageSupport_Construct(CrtImplementationDetails.LanguageSupport* support)
     {
-        AllocHandle((ll*)support);
+        AllocHandle((StringRoot*)support);
         return support;
     }
     [System.Security.SecurityCritical]
-    internal static unsafe void LanguageSupport_Destruct(b.LanguageSupport* support)
+    internal static unsafe void LanguageSupport_Destruct(CrtImplementationDetails.LanguageSupport* support)
     {
-        FreeHandle((ll*)support);
+        FreeHandle((StringRoot*)support);
     }
     [ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     [System.Security.SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void LanguageSupport_Initialize(b.LanguageSupport* support)
+    internal static unsafe void LanguageSupport_Initialize(CrtImplementationDetails.LanguageSupport* support)
     {
         bool countIncremented = false;
         System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            SetHandleString((ll*)support, "The C++ module failed to load.\n");
+            SetHandleString((StringRoot*)support, "The C++ module failed to load.\n");
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             try { }
             finally
             {
-                Interlocked.Increment(ref ayg);
+                Interlocked.Increment(ref s_domainReferences);
                 countIncremented = true;
             }
-            cer(support);
+            LanguageSupport_InitializeNative(support);
         }
         catch (System.Exception primary)
         {
@@ -536,7 +536,7 @@ internal partial class Module1
             {
                 Cleanup(support, primary);
             }
-            ThrowModuleLoadException(GetHandleString((ll*)support), primary);
+            ThrowModuleLoadException(GetHandleString((StringRoot*)support), primary);
         }
         catch
         {
@@ -544,11 +544,11 @@ internal partial class Module1
             {
                 Cleanup(support, null);
             }
-            ThrowModuleLoadException(GetHandleString((ll*)support), null);
+            ThrowModuleLoadException(GetHandleString((StringRoot*)support), null);
         }
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe string GetHandleString(ll* wrapper)
+    internal static unsafe string GetHandleString(StringRoot* wrapper)
     {
         nint pTarget = new System.IntPtr((void*)wrapper->pTarget);
         System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)pTarget;
@@ -556,7 +556,7 @@ internal partial class Module1
     }
     [DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe ll* SetHandleString(ll* wrapper, string text)
+    internal static unsafe StringRoot* SetHandleString(StringRoot* wrapper, string text)
     {
         nint pTarget;
         System.Runtime.InteropServices.GCHandle gCHandle;
@@ -567,7 +567,7 @@ internal partial class Module1
     }
     [DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeHandle(ll* wrapper)
+    internal static unsafe void FreeHandle(StringRoot* wrapper)
     {
         nint pTarget;
         System.Runtime.InteropServices.GCHandle gCHandle;
@@ -578,7 +578,7 @@ internal partial class Module1
     }
     [DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
-    internal static unsafe ll* AllocHandle(ll* wrapper)
+    internal static unsafe StringRoot* AllocHandle(StringRoot* wrapper)
     {
         System.IntPtr handle = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null);
         var value = handle.ToPointer();
@@ -590,9 +590,9 @@ internal partial class Module1
     internal static unsafe System.ValueType GetLockHandle()
     {
         System.IntPtr handlePointer;
-        if (ayy != null)
+        if (s_lockHandle != null)
         {
-            handlePointer = new System.IntPtr(ayy);
+            handlePointer = new System.IntPtr(s_lockHandle);
             return (System.ValueType)System.Runtime.InteropServices.GCHandle.FromIntPtr(handlePointer);
         }
         return null;
@@ -601,15 +601,15 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     internal static unsafe void SetLockObject(object value)
     {
-        ayy = null;
-        cfh(value);
+        s_lockHandle = null;
+        __set_lock_object(value);
     }
     [DebuggerStepThrough]
     [System.Security.SecurityCritical]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsLockCreated()
     {
-        var created = cfi() is null ? 0 : 1;
+        var created = __get_lock_object() is null ? 0 : 1;
         return (created & 0xFF) != 0;
     }
     [DebuggerStepThrough]
@@ -620,31 +620,31 @@ internal partial class Module1
         {
             object lockObject = new object();
             SetLockObject(lockObject);
-            ayz = 0;
+            s_lockReferences = 0;
         }
-        ayz = ayz + 1;
+        s_lockReferences = s_lockReferences + 1;
     }
     [DebuggerStepThrough]
     [System.Security.SecurityCritical]
     internal static void RemoveLockReference()
     {
-        ayz = ayz - 1;
-        if (ayz == 0)
+        s_lockReferences = s_lockReferences - 1;
+        if (s_lockReferences == 0)
         {
-            cfj();
+            __dealloc_lock();
         }
     }
     [DebuggerStepThrough]
     [System.Security.SecurityCritical]
     internal static void EnterLock()
     {
-        Monitor.Enter(cfi());
+        Monitor.Enter(__get_lock_object());
     }
     [DebuggerStepThrough]
     [System.Security.SecurityCritical]
     internal static void ExitLock()
     {
-        Monitor.Exit(cfi());
+        Monitor.Exit(__get_lock_object());
     }
     [DebuggerStepThrough]
     [System.Security.SecurityCritical]
@@ -750,9 +750,9 @@ internal partial class Module1
         if (InitializeLock() == expected)
         {
             IntPtr memory = Marshal.AllocHGlobal(128);
-            ayw = (delegate*<void>*)EncodePointer(memory.ToPointer());
-            aza = ayw;
-            ayx = 32;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(memory.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32;
             retValue = 1;
         }
         return retValue;
@@ -774,7 +774,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static System.ModuleHandle GetThisModuleHandle()
     {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
     [DebuggerStepThrough]
     [System.Security.SecurityCritical]
@@ -786,13 +786,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsCrashReportEnabled()
     {
-        var comparison = cfv(new string(azk), new string(azm), 0);
+        var comparison = String_Compare(new string(CrashReportMode), new string(CrashReportModeReport), 0);
         return (comparison == 0 ? 1 : 0) != 0;
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsExceptionFilterEnabled()
     {
-        var comparison = cfv(new string(azk), new string(azl), 0);
+        var comparison = String_Compare(new string(CrashReportMode), new string(CrashReportModeFilter), 0);
         return (comparison == 0 ? 1 : 0) != 0;
     }
     internal static unsafe int CrashExceptionFilter(UInt32 exceptionCode, _EXCEPTION_POINTERS* pep)
@@ -825,12 +825,12 @@ namespace ATL
         [System.Runtime.CompilerServices.SpecialName]
         public static unsafe void MarshalCopy(CString* destination, CString* source)
         {
-            Module1.cgd(destination, source);
+            Module1.CString_Construct(destination, source);
         }
         [System.Runtime.CompilerServices.SpecialName]
         public static unsafe void MarshalDestroy(CString* value)
         {
-            Module1.cgu(value);
+            Module1.CString_Destroy(value);
         }
     }
 }

@@ -6,158 +6,158 @@ using System.Xml.Serialization;
 partial class Module1
 {
 
-    internal static unsafe int blv(CWinApp* e)
+    internal static unsafe int WinApp_HasFlag4(CWinApp* e)
     {
         int f = ((*(int*)((nint)e + 172)) & 4);
         return f;
     }
 
-    internal static unsafe int blw(CWinApp* e)
+    internal static unsafe int WinApp_HasFlag2(CWinApp* e)
     {
         int f = ((*(int*)((nint)e + 172)) & 2);
         return f;
     }
 
-    internal static unsafe int blx(CWinApp* e)
+    internal static unsafe int WinApp_HasFlag1(CWinApp* e)
     {
         int f = ((*(int*)((nint)e + 172)) & 1);
         return f;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmd(CRippingThreadContextImpl* e)
+    internal static unsafe bool RippingThreadContext_AlwaysTrue(CRippingThreadContextImpl* e)
     {
         bool f = true;
         return f;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bme(CRippingThreadContextImpl* e)
+    internal static unsafe bool RippingThreadContext_AlwaysFalse(CRippingThreadContextImpl* e)
     {
         bool f = false;
         return f;
     }
 
-    internal static unsafe int bmf(CRippingThreadContextImpl* e)
+    internal static unsafe int RippingThreadContext_StopIfTrackIsLongerThan(CRippingThreadContextImpl* e)
     {
-        int f = bno((gx*)((nint)e + 4)).StopIfTrackIsLongerThan;
+        int f = GetRippingContextConfig((RippingContextConfigRoot*)((nint)e + 4)).StopIfTrackIsLongerThan;
         return f;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmg(CRippingThreadContextImpl* e)
+    internal static unsafe bool RippingThreadContext_StopIfTrackIsTooLong(CRippingThreadContextImpl* e)
     {
-        bool f = bno((gx*)((nint)e + 4)).StopIfTrackIsTooLong;
+        bool f = GetRippingContextConfig((RippingContextConfigRoot*)((nint)e + 4)).StopIfTrackIsTooLong;
         return f;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmh(CRippingThreadContextImpl* e)
+    internal static unsafe bool RippingThreadContext_StopIfStationIsFarEast(CRippingThreadContextImpl* e)
     {
-        bool f = bno((gx*)((nint)e + 4)).StopIfStationIsFarEast;
+        bool f = GetRippingContextConfig((RippingContextConfigRoot*)((nint)e + 4)).StopIfStationIsFarEast;
         return f;
     }
 
-    internal static unsafe void bmi(CRippingThreadContextImpl* e, ATL.ao* streamUid, eServerStopCode stopCode)
+    internal static unsafe void RippingThreadContext_OnRipperStopped(CRippingThreadContextImpl* e, ATL.CString* streamUid, eServerStopCode stopCode)
     {
-        if (bnk((gw*)((nint)e + 8)) != null)
+        if (GetBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)) != null)
         {
-            bnj((gw*)((nint)e + 8)).OnRipperStopped(new string(cgr((ATL.ay*)streamUid)), (int)(stopCode));
+            DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).OnRipperStopped(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUid)), (int)(stopCode));
         }
         return;
     }
 
-    internal static unsafe void bmj(CRippingThreadContextImpl* e, ATL.ao* streamUid)
+    internal static unsafe void RippingThreadContext_OnRipperStarted(CRippingThreadContextImpl* e, ATL.CString* streamUid)
     {
-        if (bnk((gw*)((nint)e + 8)) != null)
+        if (GetBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)) != null)
         {
-            bnj((gw*)((nint)e + 8)).OnRipperStarted(new string(cgr((ATL.ay*)streamUid)));
+            DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).OnRipperStarted(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUid)));
         }
         return;
     }
 
-    internal static unsafe void bmk(CRippingThreadContextImpl* e, ATL.ao* streamUid)
+    internal static unsafe void RippingThreadContext_AddFailedServer(CRippingThreadContextImpl* e, ATL.CString* streamUid)
     {
-        bnj((gw*)((nint)e + 8)).AddFailedServer(new string(cgr((ATL.ay*)streamUid)));
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).AddFailedServer(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUid)));
         return;
     }
 
-    internal static unsafe void bmm(CRippingThreadContextImpl* e, AudioCutterCore.ACStreamParams* @params, ATL.ao* streamUID, ATL.ao* filePath, long startTime, long endTime)
+    internal static unsafe void RippingThreadContext_OnContinousRippingEnd(CRippingThreadContextImpl* e, AudioCutterCore.ACStreamParams* @params, ATL.CString* streamUID, ATL.CString* filePath, long startTime, long endTime)
     {
         AutoRip.ContinuousTrackEndInfo f = null;
-        if (bnk((gw*)((nint)e + 8)) != null)
+        if (GetBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)) != null)
         {
             f = new AutoRip.ContinuousTrackEndInfo();
-            f.tormeraID = new string(cgr((ATL.ay*)((nint)@params + 24)));
+            f.tormeraID = new string(CSimpleString_GetString((ATL.CSimpleString*)((nint)@params + 24)));
             f.bitrate = *(int*)((nint)@params + 16);
-            f.category = new string(cgr((ATL.ay*)((nint)@params + 32)));
-            f.cover = new string(cgr((ATL.ay*)((nint)@params + 36)));
+            f.category = new string(CSimpleString_GetString((ATL.CSimpleString*)((nint)@params + 32)));
+            f.cover = new string(CSimpleString_GetString((ATL.CSimpleString*)((nint)@params + 36)));
             f.endTime = endTime;
             f.startTime = startTime;
-            f.filePath = new string(cgr((ATL.ay*)filePath));
-            f.name = new string(cgr((ATL.ay*)((nint)@params + 28)));
-            f.source = new string(cgr((ATL.ay*)((nint)@params + 44)));
-            f.stationName = new string(cgr((ATL.ay*)((nint)@params + 8)));
+            f.filePath = new string(CSimpleString_GetString((ATL.CSimpleString*)filePath));
+            f.name = new string(CSimpleString_GetString((ATL.CSimpleString*)((nint)@params + 28)));
+            f.source = new string(CSimpleString_GetString((ATL.CSimpleString*)((nint)@params + 44)));
+            f.stationName = new string(CSimpleString_GetString((ATL.CSimpleString*)((nint)@params + 8)));
             f.streamType = (AutoRip.ContinuousTrackEndInfo.StreamType) ((*(int*)@params));
-            f.streamuid = new string(cgr((ATL.ay*)streamUID));
-            f.year = new string(cgr((ATL.ay*)((nint)@params + 40)));
+            f.streamuid = new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID));
+            f.year = new string(CSimpleString_GetString((ATL.CSimpleString*)((nint)@params + 40)));
 
-            bnj((gw*)((nint)e + 8)).OnContinousRippingEnd(f);
+            DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).OnContinousRippingEnd(f);
         }
         return;
     }
 
-    internal static unsafe void bmo(CRippingThreadContextImpl* e, MP3_BUFFER* pMp3Buff)
+    internal static unsafe void RippingThreadContext_PlayMp3Buffer(CRippingThreadContextImpl* e, MP3_BUFFER* pMp3Buff)
     {
-        if (bnk((gw*)((nint)e + 8)) != null)
+        if (GetBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)) != null)
         {
             nint f = new IntPtr((void*)pMp3Buff);
-            bnj((gw*)((nint)e + 8)).ManagedRadioBussinessLogic.PlayMp3Buffer(f);
+            DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).ManagedRadioBussinessLogic.PlayMp3Buffer(f);
         }
         return;
     }
 
-    internal static unsafe void bmp(CRippingThreadContextImpl* e, ATL.ao* streamUID, [MarshalAs(UnmanagedType.U1)] bool isRecording, [MarshalAs(UnmanagedType.U1)] bool isContinous, [MarshalAs(UnmanagedType.U1)] bool isPlaying)
+    internal static unsafe void RippingThreadContext_UpdateRipModeChanged(CRippingThreadContextImpl* e, ATL.CString* streamUID, [MarshalAs(UnmanagedType.U1)] bool isRecording, [MarshalAs(UnmanagedType.U1)] bool isContinous, [MarshalAs(UnmanagedType.U1)] bool isPlaying)
     {
-        bnj((gw*)((nint)e + 8)).UpdateRipModeChanged(new string(cgr((ATL.ay*)streamUID)), isRecording, isContinous, isPlaying);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).UpdateRipModeChanged(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), isRecording, isContinous, isPlaying);
         return;
     }
 
-    internal static unsafe void bmq(CRippingThreadContextImpl* e, ATL.ao* streamUid, CCutTrack* cutTrack, [MarshalAs(UnmanagedType.U1)] bool startTrack, [MarshalAs(UnmanagedType.U1)] bool isContinous)
+    internal static unsafe void RippingThreadContext_UpdateTrackName(CRippingThreadContextImpl* e, ATL.CString* streamUid, CCutTrack* cutTrack, [MarshalAs(UnmanagedType.U1)] bool startTrack, [MarshalAs(UnmanagedType.U1)] bool isContinous)
     {
         AutoRip.TrackName f = null;
         f = new AutoRip.TrackName();
         f.isStarting = startTrack;
-        f.artist = new string(cgr((ATL.ay*)((nint)cutTrack + 112)));
-        f.title = new string(cgr((ATL.ay*)((nint)cutTrack + 116)));
-        f.songId = new string(cgr((ATL.ay*)((nint)cutTrack + 80)));
+        f.artist = new string(CSimpleString_GetString((ATL.CSimpleString*)((nint)cutTrack + 112)));
+        f.title = new string(CSimpleString_GetString((ATL.CSimpleString*)((nint)cutTrack + 116)));
+        f.songId = new string(CSimpleString_GetString((ATL.CSimpleString*)((nint)cutTrack + 80)));
         f.isContinous = isContinous;
 
-        bnj((gw*)((nint)e + 8)).UpdateTrackName(new string(cgr((ATL.ay*)streamUid)), f);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).UpdateTrackName(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUid)), f);
         return;
     }
 
-    internal static unsafe void bmr(CRippingThreadContextImpl* e, ATL.ao* streamUID, int status)
+    internal static unsafe void RippingThreadContext_UpdateServerStatus(CRippingThreadContextImpl* e, ATL.CString* streamUID, int status)
     {
-        bnj((gw*)((nint)e + 8)).UpdateServerStatus(new string(cgr((ATL.ay*)streamUID)), status);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).UpdateServerStatus(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), status);
         return;
     }
 
-    internal static unsafe void bms(CRippingThreadContextImpl* e, ATL.ao* streamUID, [MarshalAs(UnmanagedType.U1)] bool justStatrted)
+    internal static unsafe void RippingThreadContext_UpdateJustStartedState(CRippingThreadContextImpl* e, ATL.CString* streamUID, [MarshalAs(UnmanagedType.U1)] bool justStatrted)
     {
-        bnj((gw*)((nint)e + 8)).UpdateJustStartedState(new string(cgr((ATL.ay*)streamUID)), justStatrted);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).UpdateJustStartedState(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), justStatrted);
         return;
     }
 
-    internal static unsafe void bmt(CRippingThreadContextImpl* e, ATL.ao* streamUID, uint dwnDytes)
+    internal static unsafe void RippingThreadContext_UpdateDownloadedBytes(CRippingThreadContextImpl* e, ATL.CString* streamUID, uint dwnDytes)
     {
         ulong f = (ulong)dwnDytes;
-        bnj((gw*)((nint)e + 8)).UpdateDownloadedBytes(new string(cgr((ATL.ay*)streamUID)), (long)f);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).UpdateDownloadedBytes(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), (long)f);
         return;
     }
 
 
-    internal static unsafe void bmx(CRippingThreadContextImpl* e, ATL.ao* streamUid, uint ripMode, [MarshalAs(UnmanagedType.U1)] bool start)
+    internal static unsafe void RippingThreadContext_ReportRecordState(CRippingThreadContextImpl* e, ATL.CString* streamUid, uint ripMode, [MarshalAs(UnmanagedType.U1)] bool start)
     {
         AutoRip.eRecordRipType f = (AutoRip.eRecordRipType)0;
         if (GetHiRipMode(ripMode) == 0x1)
@@ -173,21 +173,21 @@ partial class Module1
             f = (AutoRip.eRecordRipType)1;
         }
 
-        bnj((gw*)((nint)e + 8)).ReportRecordState(new string(cgr((ATL.ay*)streamUid)), f, start);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).ReportRecordState(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUid)), f, start);
         return;
     }
 
-    internal static unsafe void bmy(CRippingThreadContextImpl* e, ATL.ao* streamUid, [MarshalAs(UnmanagedType.U1)] bool start)
+    internal static unsafe void RippingThreadContext_ReportPlayState(CRippingThreadContextImpl* e, ATL.CString* streamUid, [MarshalAs(UnmanagedType.U1)] bool start)
     {
-        bnj((gw*)((nint)e + 8)).ReportPlayState(new string(cgr((ATL.ay*)streamUid)), start);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).ReportPlayState(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUid)), start);
         return;
     }
 
-    internal static unsafe AutoRip.Broadcast_TrackPosition bna(BroadcastTrackPosition* pos)
+    internal static unsafe AutoRip.Broadcast_TrackPosition ToManagedTrackPosition(BroadcastTrackPosition* pos)
     {
         AutoRip.Broadcast_TrackPosition e = null;
         e = new AutoRip.Broadcast_TrackPosition();
-        e.characteristicSequence = new string(cgr((ATL.ay*)pos));
+        e.characteristicSequence = new string(CSimpleString_GetString((ATL.CSimpleString*)pos));
         e.sequenceOffset = *(long*)((nint)pos + 8);
         e.bytecount = *(long*)((nint)pos + 16);
         e.bytecountLocal = *(long*)((nint)pos + 24);
@@ -198,51 +198,51 @@ partial class Module1
         return f;
     }
 
-    internal static unsafe void bnb(CRippingThreadContextImpl* e, ATL.ao* streamUID, ATL.ao* mirrorUrl, ATL.ao* icyHeader, ulong timeStamp, [MarshalAs(UnmanagedType.U1)] bool isWishHunting, int requestNumber)
+    internal static unsafe void RippingThreadContext_ReportBroadcastStreamConnectionSucceeded(CRippingThreadContextImpl* e, ATL.CString* streamUID, ATL.CString* mirrorUrl, ATL.CString* icyHeader, ulong timeStamp, [MarshalAs(UnmanagedType.U1)] bool isWishHunting, int requestNumber)
     {
-        bnj((gw*)((nint)e + 8)).ReportBroadcastStreamConnectionSucceeded(new string(cgr((ATL.ay*)streamUID)), new string(cgr((ATL.ay*)mirrorUrl)), new string(cgr((ATL.ay*)icyHeader)), (long)timeStamp, requestNumber, isWishHunting);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).ReportBroadcastStreamConnectionSucceeded(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), new string(CSimpleString_GetString((ATL.CSimpleString*)mirrorUrl)), new string(CSimpleString_GetString((ATL.CSimpleString*)icyHeader)), (long)timeStamp, requestNumber, isWishHunting);
         return;
     }
 
-    internal static unsafe void bnc(CRippingThreadContextImpl* e, ATL.ao* streamUID, ATL.ao* reason, ATL.ao* mirrorUrl, int requestNumber)
+    internal static unsafe void RippingThreadContext_ReportBroadcastStreamConnectionEnded(CRippingThreadContextImpl* e, ATL.CString* streamUID, ATL.CString* reason, ATL.CString* mirrorUrl, int requestNumber)
     {
-        bnj((gw*)((nint)e + 8)).ReportBroadcastStreamConnectionEnded(new string(cgr((ATL.ay*)streamUID)), new string(cgr((ATL.ay*)reason)), new string(cgr((ATL.ay*)mirrorUrl)), requestNumber);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).ReportBroadcastStreamConnectionEnded(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), new string(CSimpleString_GetString((ATL.CSimpleString*)reason)), new string(CSimpleString_GetString((ATL.CSimpleString*)mirrorUrl)), requestNumber);
         return;
     }
 
-    internal static unsafe void bnd(CRippingThreadContextImpl* e, ATL.ao* streamUID, ATL.ao* mirrorUrl, ATL.ao* httpStatus, int requestNumber)
+    internal static unsafe void RippingThreadContext_ReportBroadcastStreamConnectionFailed(CRippingThreadContextImpl* e, ATL.CString* streamUID, ATL.CString* mirrorUrl, ATL.CString* httpStatus, int requestNumber)
     {
-        bnj((gw*)((nint)e + 8)).ReportBroadcastStreamConnectionFailed(new string(cgr((ATL.ay*)streamUID)), new string(cgr((ATL.ay*)mirrorUrl)), new string(cgr((ATL.ay*)httpStatus)), requestNumber);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).ReportBroadcastStreamConnectionFailed(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), new string(CSimpleString_GetString((ATL.CSimpleString*)mirrorUrl)), new string(CSimpleString_GetString((ATL.CSimpleString*)httpStatus)), requestNumber);
         return;
     }
 
-    internal static unsafe void bne(CRippingThreadContextImpl* e, ATL.ao* streamUID, ATL.ao* tagstring, BroadcastTrackPosition* pos, int requestNumber)
+    internal static unsafe void RippingThreadContext_ReportBroadcastTagChanged(CRippingThreadContextImpl* e, ATL.CString* streamUID, ATL.CString* tagstring, BroadcastTrackPosition* pos, int requestNumber)
     {
-        bnj((gw*)((nint)e + 8)).ReportBroadcastTagChanged(new string(cgr((ATL.ay*)streamUID)), new string(cgr((ATL.ay*)tagstring)), bna(pos), requestNumber);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).ReportBroadcastTagChanged(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), new string(CSimpleString_GetString((ATL.CSimpleString*)tagstring)), ToManagedTrackPosition(pos), requestNumber);
         return;
     }
 
-    internal static unsafe void bnf(CRippingThreadContextImpl* e, ATL.ao* streamId, ATL.ao* songId, BroadcastTrackPosition* pos, ATL.ao* quality, int silenceQualityThresholdLevel, int requestNumber)
+    internal static unsafe void RippingThreadContext_ReportBroadcastTrackCutBegin(CRippingThreadContextImpl* e, ATL.CString* streamId, ATL.CString* songId, BroadcastTrackPosition* pos, ATL.CString* quality, int silenceQualityThresholdLevel, int requestNumber)
     {
-        bnj((gw*)((nint)e + 8)).ReportBroadcastTrackCutBegin(new string(cgr((ATL.ay*)streamId)), new string(cgr((ATL.ay*)songId)), bna(pos), new string(cgr((ATL.ay*)quality)), silenceQualityThresholdLevel, requestNumber);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).ReportBroadcastTrackCutBegin(new string(CSimpleString_GetString((ATL.CSimpleString*)streamId)), new string(CSimpleString_GetString((ATL.CSimpleString*)songId)), ToManagedTrackPosition(pos), new string(CSimpleString_GetString((ATL.CSimpleString*)quality)), silenceQualityThresholdLevel, requestNumber);
         return;
     }
 
-    internal static unsafe void bng(CRippingThreadContextImpl* e, ATL.ao* streamId, ATL.ao* songId, BroadcastTrackPosition* pos, ATL.ao* quality, int silenceQualityThresholdLevel, int requestNumber)
+    internal static unsafe void RippingThreadContext_ReportBroadcastTrackCutEnd(CRippingThreadContextImpl* e, ATL.CString* streamId, ATL.CString* songId, BroadcastTrackPosition* pos, ATL.CString* quality, int silenceQualityThresholdLevel, int requestNumber)
     {
-        bnj((gw*)((nint)e + 8)).ReportBroadcastTrackCutEnd(new string(cgr((ATL.ay*)streamId)), new string(cgr((ATL.ay*)songId)), bna(pos), new string(cgr((ATL.ay*)quality)), silenceQualityThresholdLevel, requestNumber);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).ReportBroadcastTrackCutEnd(new string(CSimpleString_GetString((ATL.CSimpleString*)streamId)), new string(CSimpleString_GetString((ATL.CSimpleString*)songId)), ToManagedTrackPosition(pos), new string(CSimpleString_GetString((ATL.CSimpleString*)quality)), silenceQualityThresholdLevel, requestNumber);
         return;
     }
 
-    internal static unsafe void bni(CRippingThreadContextImpl* e, ATL.ao* streamId, ATL.ao* songId, ATL.ao* medialoadItemId, ATL.ao* medialoadItemWishlistUid)
+    internal static unsafe void RippingThreadContext_ReportCutEndFailed(CRippingThreadContextImpl* e, ATL.CString* streamId, ATL.CString* songId, ATL.CString* medialoadItemId, ATL.CString* medialoadItemWishlistUid)
     {
-        bnj((gw*)((nint)e + 8)).ReportCutEndFailed(new string(cgr((ATL.ay*)streamId)), new string(cgr((ATL.ay*)songId)), new string(cgr((ATL.ay*)medialoadItemId)), new string(cgr((ATL.ay*)medialoadItemWishlistUid)));
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)e + 8)).ReportCutEndFailed(new string(CSimpleString_GetString((ATL.CSimpleString*)streamId)), new string(CSimpleString_GetString((ATL.CSimpleString*)songId)), new string(CSimpleString_GetString((ATL.CSimpleString*)medialoadItemId)), new string(CSimpleString_GetString((ATL.CSimpleString*)medialoadItemWishlistUid)));
         return;
     }
 
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe AutoRip.IRadioBussinessLogic bnj(gw* e)
+    internal static unsafe AutoRip.IRadioBussinessLogic DereferenceBussinessLogic(RadioBussinessLogicRoot* e)
     {
         AutoRip.IRadioBussinessLogic f;
 
@@ -253,7 +253,7 @@ partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe AutoRip.IRadioBussinessLogic bnk(gw* e)
+    internal static unsafe AutoRip.IRadioBussinessLogic GetBussinessLogic(RadioBussinessLogicRoot* e)
     {
         AutoRip.IRadioBussinessLogic f;
 
@@ -265,9 +265,9 @@ partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe gw* bnl(gw* e, AutoRip.IRadioBussinessLogic t)
+    internal static unsafe RadioBussinessLogicRoot* SetBussinessLogic(RadioBussinessLogicRoot* e, AutoRip.IRadioBussinessLogic t)
     {
-        gw* f;
+        RadioBussinessLogicRoot* f;
 
         IntPtr p = new IntPtr((*(int*)e));
         GCHandle v = (GCHandle)p;
@@ -278,7 +278,7 @@ partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void bnm(gw* e)
+    internal static unsafe void FreeBussinessLogic(RadioBussinessLogicRoot* e)
     {
         IntPtr f = new IntPtr((*(int*)e));
         GCHandle p = (GCHandle)f;
@@ -288,7 +288,7 @@ partial class Module1
 
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe gw* bnn(gw* e)
+    internal static unsafe RadioBussinessLogicRoot* CreateBussinessLogic(RadioBussinessLogicRoot* e)
     {
         IntPtr f = (IntPtr)GCHandle.Alloc(null);
         (*(int*)e) = (int)f.ToPointer();
@@ -296,7 +296,7 @@ partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe AutoRip.RippingContextConfig bno(gx* e)
+    internal static unsafe AutoRip.RippingContextConfig GetRippingContextConfig(RippingContextConfigRoot* e)
     {
         AutoRip.RippingContextConfig f;
 
@@ -308,9 +308,9 @@ partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe gx* bnp(gx* e, AutoRip.RippingContextConfig t)
+    internal static unsafe RippingContextConfigRoot* SetRippingContextConfig(RippingContextConfigRoot* e, AutoRip.RippingContextConfig t)
     {
-        gx* f;
+        RippingContextConfigRoot* f;
 
         IntPtr p = new IntPtr((*(int*)e));
         GCHandle v = (GCHandle)p;
@@ -321,7 +321,7 @@ partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void bnq(gx* e)
+    internal static unsafe void FreeRippingContextConfig(RippingContextConfigRoot* e)
     {
         IntPtr f = new IntPtr((*(int*)e));
         GCHandle p = (GCHandle)f;
@@ -331,44 +331,44 @@ partial class Module1
 
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe gx* bnr(gx* e)
+    internal static unsafe RippingContextConfigRoot* CreateRippingContextConfig(RippingContextConfigRoot* e)
     {
         IntPtr f = (IntPtr)GCHandle.Alloc(null);
         (*(int*)e) = (int)f.ToPointer();
         return e;
     }
 
-    internal static unsafe void bnu(BroadcastTrackPosition* e)
+    internal static unsafe void TrackPosition_Destroy(BroadcastTrackPosition* e)
     {
-        cgu((ATL.ao*)e);
+        CString_Destroy((ATL.CString*)e);
         return;
     }
 
-    internal static unsafe void bnz(BroadcastTrackEnd_Shoutcast_Event* e)
+    internal static unsafe void TrackEndShoutcastEvent_Destroy(BroadcastTrackEnd_Shoutcast_Event* e)
     {
-        bnv((BroadcastTrackEvent_Base*)e);
+        TrackEvent_Destroy((BroadcastTrackEvent_Base*)e);
         return;
     }
 
-    internal static unsafe void boa(BroadcastTrackEnd_Fingerprint_Event* e)
+    internal static unsafe void TrackEndFingerprintEvent_Destroy(BroadcastTrackEnd_Fingerprint_Event* e)
     {
-        bnv((BroadcastTrackEvent_Base*)e);
+        TrackEvent_Destroy((BroadcastTrackEvent_Base*)e);
         return;
     }
 
-    internal static unsafe int bod(CCutTrackDataInfo* e)
+    internal static unsafe int CutTrackDataInfo_GetMirrorCount(CCutTrackDataInfo* e)
     {
         int f = *(int*)((nint)e + 12);
         return f;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool boe(CCutTrackDataInfo* e, ATL.ao* mirror)
+    internal static unsafe bool CutTrackDataInfo_GetNextMirror(CCutTrackDataInfo* e, ATL.CString* mirror)
     {
         CStringList.CNode* node;
         bool f;
         __POSITION** nextPosition;
-        ATL.ao* nodeString;
+        ATL.CString* nodeString;
         if ((*(int*)((nint)e + 60)) == 0)
         {
             __POSITION* firstPosition = (__POSITION*)(*(int*)((nint)e + 4));
@@ -383,9 +383,9 @@ partial class Module1
                 AfxThrowInvalidArgException();
             }
             (*(int*)nextPosition) = (*(int*)node);
-            nodeString = (ATL.ao*)((nint)node + 8);
+            nodeString = (ATL.CString*)((nint)node + 8);
 
-            cgt(mirror, nodeString);
+            CString_Assign(mirror, nodeString);
             f = true;
         }
         else
@@ -397,10 +397,10 @@ partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bof(CCutTrackDataInfo* e)
+    internal static unsafe bool CutTrackDataInfo_HasMirrors(CCutTrackDataInfo* e)
     {
         bool f;
-        if (bod(e) != 0)
+        if (CutTrackDataInfo_GetMirrorCount(e) != 0)
         {
             f = true;
         }
@@ -413,7 +413,7 @@ partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bog(CCutTrackDataInfo* e)
+    internal static unsafe bool CutTrackDataInfo_IsState1(CCutTrackDataInfo* e)
     {
         bool f;
         if ((*(int*)((nint)e + 32)) == 1)
@@ -428,76 +428,76 @@ partial class Module1
         return f;
     }
 
-    internal static unsafe void bpd(CRipperBase* e)
+    internal static unsafe void Ripper_Empty(CRipperBase* e)
     {
         return;
     }
 
-    internal static unsafe uint bpn(CRipperBase* e)
+    internal static unsafe uint Ripper_GetStreamType(CRipperBase* e)
     {
-        uint f = cpx(*(int*)((nint)e + 252));
+        uint f = ServerInfo_GetStreamType(*(int*)((nint)e + 252));
         return f;
     }
 
-    internal static unsafe int bpo(CRipperBase* e)
+    internal static unsafe int Ripper_GetRipMode(CRipperBase* e)
     {
         int f = *(int*)((nint)e + 256);
         return f;
     }
 
-    internal static unsafe CServerInfo* bpp(CRipperBase* e)
+    internal static unsafe CServerInfo* Ripper_GetServerInfo(CRipperBase* e)
     {
         CServerInfo* f = (CServerInfo*)(*(int*)((nint)e + 252));
         return f;
     }
 
-    internal static unsafe int bpr(CRipperBase* e)
+    internal static unsafe int Ripper_GetRequestNumber(CRipperBase* e)
     {
         int f = *(int*)((nint)e + 272);
         return f;
     }
 
-    internal static unsafe CRipperBase.RipperType bps(CRipperBase* e)
+    internal static unsafe CRipperBase.RipperType Ripper_GetType(CRipperBase* e)
     {
         CRipperBase.RipperType f = (CRipperBase.RipperType)(*(int*)((nint)e + 280));
         return f;
     }
 
-    internal static unsafe int bpu(CRipperBase* e)
+    internal static unsafe int Ripper_GetTracks(CRipperBase* e)
     {
         int f = *(int*)((nint)e + 276);
         return f;
     }
 
-    internal static unsafe void bpv(CRipperBase* e, IRippingThreadContext* pRipperThreadContext)
+    internal static unsafe void Ripper_SetThreadContext(CRipperBase* e, IRippingThreadContext* pRipperThreadContext)
     {
         (*(int*)((nint)e + 284)) = (int)pRipperThreadContext;
     }
 
-    internal static unsafe int bpy(CRipperBase* e)
+    internal static unsafe int Ripper_AlwaysOne(CRipperBase* e)
     {
         int f = 1;
         return f;
     }
 
-    internal static int bqj()
+    internal static int Ripper_GetCount()
     {
-        int e = cdj();
+        int e = RipperList_GetCount();
         return e;
     }
 
-    internal static unsafe int bqm(CRipperBase* e)
+    internal static unsafe int Ripper_GetFound(CRipperBase* e)
     {
         int f = *(int*)((nint)e + 352);
         return f;
     }
 
-    internal static unsafe void bqn(CRipperBase* e, int bFound)
+    internal static unsafe void Ripper_SetFound(CRipperBase* e, int bFound)
     {
         (*(int*)((nint)e + 352)) = bFound;
     }
 
-    internal static unsafe void bqo(CRipperBase* e)
+    internal static unsafe void Ripper_StartTimer(CRipperBase* e)
     {
         if (0 == (*(int*)((nint)e + 244)))
         {
@@ -506,7 +506,7 @@ partial class Module1
         return;
     }
 
-    internal static unsafe void bqp(CRipperBase* e)
+    internal static unsafe void Ripper_StopTimer(CRipperBase* e)
     {
         if (0 != (*(int*)((nint)e + 244)))
         {
@@ -516,7 +516,7 @@ partial class Module1
         return;
     }
 
-    internal static unsafe void bqt(CRipperBase* e, ATL.ao* filePath)
+    internal static unsafe void Ripper_DeleteFile(CRipperBase* e, ATL.CString* filePath)
     {
         char* fileName;
         int num1 = 3;
@@ -527,7 +527,7 @@ partial class Module1
             {
                 break;
             }
-            fileName = cgr((ATL.ay*)filePath);
+            fileName = CSimpleString_GetString((ATL.CSimpleString*)filePath);
             if (0 == DeleteFileW(fileName))
             {
                 Sleep(0x14u);
@@ -540,33 +540,33 @@ partial class Module1
         return;
     }
 
-    internal static unsafe tWAVEFORMATEX* brb(CRipperBase* e)
+    internal static unsafe tWAVEFORMATEX* Ripper_GetWaveFormat(CRipperBase* e)
     {
         tWAVEFORMATEX* f = null;
         return f;
     }
 
-    internal static unsafe uint brd(CRipperBase* e)
+    internal static unsafe uint Ripper_AlwaysZero(CRipperBase* e)
     {
         uint f = 0u;
         return f;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool brg(CRipperBase* e)
+    internal static unsafe bool Ripper_AlwaysFalse(CRipperBase* e)
     {
         bool f = false;
         return f;
     }
 
-    internal static unsafe void bri(CRipperBase* e, BroadcastTrackBegin_Shoutcast_Event* beginEvent)
+    internal static unsafe void Ripper_OnTrackBeginShoutcast(CRipperBase* e, BroadcastTrackBegin_Shoutcast_Event* beginEvent)
     {
         (*(int*)((nint)e + 532)) = (*(int*)((nint)e + 532)) + 1;
         (*(sbyte*)((nint)e + 528)) = 1;
         return;
     }
 
-    internal static unsafe int brj(CRipperBase* e, BroadcastTrackBegin_Fingerprint_Event* beginEvent)
+    internal static unsafe int Ripper_OnTrackBeginFingerprint(CRipperBase* e, BroadcastTrackBegin_Fingerprint_Event* beginEvent)
     {
         (*(int*)((nint)e + 532)) = (*(int*)((nint)e + 532)) + 1;
         (*(sbyte*)((nint)e + 528)) = 1;
@@ -575,7 +575,7 @@ partial class Module1
     }
 
 
-    internal static unsafe void brl(CRipperBase* e, BroadcastTrackEndEvent* endEvent)
+    internal static unsafe void Ripper_OnTrackEnd(CRipperBase* e, BroadcastTrackEndEvent* endEvent)
     {
         (*(int*)((nint)e + 536)) = (*(int*)((nint)e + 536)) + 1;
         (*(sbyte*)((nint)e + 528)) = 0;
@@ -583,20 +583,20 @@ partial class Module1
     }
 
 
-    internal static unsafe void bss(gz* e, gz.CAssoc* A_0)
+    internal static unsafe void FreeAssoc(gz* e, gz.CAssoc* A_0)
     {
-        cgu((ATL.ao*)A_0);
+        CString_Destroy((ATL.CString*)A_0);
         (*(int*)((nint)A_0 + 8)) = (*(int*)((nint)e + 16));
         (*(int*)((nint)e + 16)) = (int)A_0;
         (*(int*)((nint)e + 12)) = (*(int*)((nint)e + 12)) - 1;
         if ((*(int*)((nint)e + 12)) == 0)
         {
-            bsr(e);
+            RemoveAll(e);
         }
         return;
     }
 
-    internal static unsafe int bsu(ATL.ao* pElement1, char** pElement2)
+    internal static unsafe int CompareElements(ATL.CString* pElement1, char** pElement2)
     {
         int num1;
         char* compare;
@@ -615,7 +615,7 @@ partial class Module1
         }
         compare = (char*)(*(int*)pElement2);
         int v0;
-        if (chg(pElement1, compare) == 0)
+        if (CString_Compare(pElement1, compare) == 0)
         {
             v0 = 1;
         }
@@ -628,7 +628,7 @@ partial class Module1
         return num3;
     }
 
-    internal static unsafe void bsv(CArchive* ar, CCutTrack* pElements, int nCount)
+    internal static unsafe void SerializeElements(CArchive* ar, CCutTrack* pElements, int nCount)
     {
         uint num1;
         uint num2;
@@ -677,7 +677,7 @@ partial class Module1
                     v1 = 16777215u;
                 }
                 v2 = v1;
-                cos(ar, (void*)pObj2, v2 * 128u);
+                CArchive_Write(ar, (void*)pObj2, v2 * 128u);
                 num2 = num2 - v2;
                 pObj2 = (CCutTrack*)((nint)pObj2 + (int)((v2 * 128u)));
             }
@@ -699,7 +699,7 @@ partial class Module1
                 }
                 num3 = v0;
                 nByteLen14 = num3 * 128u;
-                num5 = cor(ar, (void*)pObj1, nByteLen14);
+                num5 = CArchive_Read(ar, (void*)pObj1, nByteLen14);
                 if (num5 != nByteLen14)
                 {
                     AfxThrowArchiveException(3, null);
@@ -712,7 +712,7 @@ partial class Module1
         return;
     }
 
-    internal static unsafe void bsw(CArchive* ar, BroadcastTrackBegin_Fingerprint_Event** pElements, int nCount)
+    internal static unsafe void SerializeElements(CArchive* ar, BroadcastTrackBegin_Fingerprint_Event** pElements, int nCount)
     {
         uint num1;
         uint num2;
@@ -761,7 +761,7 @@ partial class Module1
                     v1 = 536870911u;
                 }
                 v2 = v1;
-                cos(ar, (void*)pObj2, v2 * 4u);
+                CArchive_Write(ar, (void*)pObj2, v2 * 4u);
                 num2 = num2 - v2;
                 pObj2 = (BroadcastTrackBegin_Fingerprint_Event**)((nint)pObj2 + (int)((v2 * 4u)));
             }
@@ -783,7 +783,7 @@ partial class Module1
                 }
                 num3 = v0;
                 nByteLen14 = num3 * 4u;
-                num5 = cor(ar, (void*)pObj1, nByteLen14);
+                num5 = CArchive_Read(ar, (void*)pObj1, nByteLen14);
                 if (num5 != nByteLen14)
                 {
                     AfxThrowArchiveException(3, null);
@@ -798,7 +798,7 @@ partial class Module1
 
 
 
-    internal static unsafe int btb(char* _First1, char* _First2, uint _Count)
+    internal static unsafe int CompareChars(char* _First1, char* _First2, uint _Count)
     {
         char* pObj2 = _First1;
         char* pObj4 = _First2;
@@ -818,9 +818,9 @@ partial class Module1
         return 0;
     }
 
-    internal static unsafe void btc(std.ax* e, std.ax* _Right)
+    internal static unsafe void WString_MoveFrom(std.wstring* e, std.wstring* _Right)
     {
-        std.ax* pCObj1;
+        std.wstring* pCObj1;
         uint nbytes0;
         if ((uint)((*(int*)((nint)_Right + 20))) < 8u)
         {
@@ -832,7 +832,7 @@ partial class Module1
         }
         else
         {
-            pCObj1 = (std.ax*)e;
+            pCObj1 = (std.wstring*)e;
             if (pCObj1 != null)
             {
                 (*(int*)pCObj1) = (*(int*)_Right);
@@ -842,17 +842,17 @@ partial class Module1
         }
         (*(int*)((nint)e + 16)) = (*(int*)((nint)_Right + 16));
         (*(int*)((nint)e + 20)) = (*(int*)((nint)_Right + 20));
-        bcj(_Right, false, 0u);
+        WString_Tidy(_Right, false, 0u);
         return;
     }
 
-    internal static unsafe void btd(CSingleLock* e)
+    internal static unsafe void SingleLock_Destroy(CSingleLock* e)
     {
-        cpy(e);
+        CSingleLock_Unlock(e);
         return;
     }
 
-    internal static unsafe int btl(CCriticalSection* e)
+    internal static unsafe int CriticalSection_Init(CCriticalSection* e)
     {
         uint num1;
         int num3;
@@ -877,13 +877,13 @@ partial class Module1
         return num3;
     }
 
-    internal static unsafe void btn(Local_BroadcastTrackEndEvent* e)
+    internal static unsafe void LocalTrackEndEvent_Destroy(Local_BroadcastTrackEndEvent* e)
     {
         BroadcastTrackEndEvent* endEvent;
         endEvent = (BroadcastTrackEndEvent*)(*(int*)e);
         if (endEvent != null)
         {
-            bnv((BroadcastTrackEvent_Base*)endEvent);
+            TrackEvent_Destroy((BroadcastTrackEvent_Base*)endEvent);
             if ((1 & 1) != 0)
             {
                 delete((void*)endEvent, 96u);
@@ -893,41 +893,41 @@ partial class Module1
         return;
     }
 
-    internal static unsafe CRuntimeClass* buc()
+    internal static unsafe CRuntimeClass* RippingThread_GetRuntimeClass()
     {
-        CRuntimeClass* e = crv();
+        CRuntimeClass* e = CWinThread_GetThisClass();
         return e;
     }
 
-    internal static unsafe int buj(CRippingThread* e)
+    internal static unsafe int RippingThread_ExitInstance(CRippingThread* e)
     {
-        int f = crp((CWinThread*)e);
+        int f = CWinThread_ExitInstance((CWinThread*)e);
         return f;
     }
 
-    internal static unsafe AFX_MSGMAP* buk(CRippingThread* e)
+    internal static unsafe AFX_MSGMAP* RippingThread_GetMessageMap(CRippingThread* e)
     {
-        AFX_MSGMAP* f = bul();
+        AFX_MSGMAP* f = RippingThread_GetThisMessageMap();
         return f;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bun(CRippingThread* e)
+    internal static unsafe bool RippingThread_IsCutTrackState1(CRippingThread* e)
     {
-        bool f = bog((CCutTrackDataInfo*)((nint)e - 72 + 476));
+        bool f = CutTrackDataInfo_IsState1((CCutTrackDataInfo*)((nint)e - 72 + 476));
         return f;
     }
 
-    internal static unsafe void bur(CRippingThread* e)
+    internal static unsafe void RippingThread_BaseCleanup(CRippingThread* e)
     {
-        crm((CWinThread*)e);
+        CWinThread_Destroy((CWinThread*)e);
         return;
     }
 
-    internal static unsafe void buv(CRippingThread* e)
+    internal static unsafe void RippingThread_ReadConfig(CRippingThread* e)
     {
         CAutoRipConfig* config;
-        config = cni();
+        config = GetAutoRipConfig();
         (*(int*)((nint)e + 664)) = cre(config);
         (*(int*)((nint)e + 652)) = crd(config);
         (*(int*)((nint)e + 656)) = crc(config);
@@ -937,50 +937,50 @@ partial class Module1
         return;
     }
 
-    internal static unsafe void bva(CRippingThread* e, uint newRipMode)
+    internal static unsafe void RippingThread_PostRipModeChange(CRippingThread* e, uint newRipMode)
     {
-        uint message = amv;
+        uint message = RipModeChangeMessage;
         PostThreadMessageW((uint)(*(int*)((nint)e - 72 + 48)), message, newRipMode, 0);
     }
 
-    internal static unsafe uint bvb(CRippingThread* e)
+    internal static unsafe uint RippingThread_GetThreadId(CRippingThread* e)
     {
         uint f = (uint)(*(int*)((nint)e - 72 + 48));
         return f;
     }
 
-    internal static unsafe void bve(CRippingThread* e, CRippingMP3Stream* mp3Stream, CSHServerInfo.StreamType* stType, uint* ui1, uint* ui2, ushort* qualityCode, int* silenceQualityThresholdLevel)
+    internal static unsafe void RippingThread_GetStreamQuality(CRippingThread* e, CRippingMP3Stream* mp3Stream, CSHServerInfo.StreamType* stType, uint* ui1, uint* ui2, ushort* qualityCode, int* silenceQualityThresholdLevel)
     {
         int num1 = -2;
         (*silenceQualityThresholdLevel) = 30;
         if ((*(int*)stType) == (int)CSHServerInfo.StreamType.STREAM_NS_BROADCAST_TP)
         {
-            num1 = cqp((CRTMP3Stream*)mp3Stream, ui1, ui2);
+            num1 = RTMP3Stream_GetBroadcastQuality((CRTMP3Stream*)mp3Stream, ui1, ui2);
             (*silenceQualityThresholdLevel) = 15;
         }
         else
         {
-            num1 = cqo((CRTMP3Stream*)mp3Stream, ui1, ui2, silenceQualityThresholdLevel);
+            num1 = RTMP3Stream_GetQuality((CRTMP3Stream*)mp3Stream, ui1, ui2, silenceQualityThresholdLevel);
         }
 
-        (*qualityCode) = buq(e, num1);
+        (*qualityCode) = RippingThread_GetQualityCode(e, num1);
         return;
     }
 
-    internal static unsafe BroadcastTrackBegin_Fingerprint_Event* bvg(BroadcastTrackBegin_Fingerprint_Event* e, BroadcastTrackBegin_Fingerprint_Event* A_0)
+    internal static unsafe BroadcastTrackBegin_Fingerprint_Event* CopyTrackBeginFingerprintEvent(BroadcastTrackBegin_Fingerprint_Event* e, BroadcastTrackBegin_Fingerprint_Event* A_0)
     {
-        bvh((BroadcastTrackBeginEvent*)e, (BroadcastTrackBeginEvent*)A_0);
+        CopyTrackBeginEvent((BroadcastTrackBeginEvent*)e, (BroadcastTrackBeginEvent*)A_0);
         (*(int*)((nint)e + 96)) = (*(int*)((nint)A_0 + 96));
         (*(int*)((nint)e + 100)) = (*(int*)((nint)A_0 + 100));
-        cgt((ATL.ao*)((nint)e + 104), (ATL.ao*)((nint)A_0 + 104));
+        CString_Assign((ATL.CString*)((nint)e + 104), (ATL.CString*)((nint)A_0 + 104));
         BroadcastTrackBegin_Fingerprint_Event* f = e;
         return f;
     }
 
-    internal static unsafe BroadcastTrackBeginEvent* bvh(BroadcastTrackBeginEvent* e, BroadcastTrackBeginEvent* A_0)
+    internal static unsafe BroadcastTrackBeginEvent* CopyTrackBeginEvent(BroadcastTrackBeginEvent* e, BroadcastTrackBeginEvent* A_0)
     {
         CopyTrackEventBase((BroadcastTrackEvent_Base*)e, (BroadcastTrackEvent_Base*)A_0);
-        cgt((ATL.ao*)((nint)e + 80), (ATL.ao*)((nint)A_0 + 80));
+        CString_Assign((ATL.CString*)((nint)e + 80), (ATL.CString*)((nint)A_0 + 80));
         (*(byte*)((nint)e + 84)) = (*(byte*)((nint)A_0 + 84));
         (*(int*)((nint)e + 88)) = (*(int*)((nint)A_0 + 88));
         BroadcastTrackBeginEvent* f = e;

@@ -6,59 +6,59 @@ using AutoRip;
 
 partial class Module1
 {
-    internal static unsafe ATL.ao* AutoRipFileProperties_getFormatVersion(CXMLExpImpProperties* props)
+    internal static unsafe ATL.CString* AutoRipFileProperties_getFormatVersion(CXMLExpImpProperties* props)
     {
-        var pa = (ATL.ao*)((byte*)props + 4);
+        var pa = (ATL.CString*)((byte*)props + 4);
         return pa;
     }
 
-    internal static unsafe void AutoRipFileProperties_setFormatVersion(CXMLExpImpProperties* props, ATL.ao* strVersion)
+    internal static unsafe void AutoRipFileProperties_setFormatVersion(CXMLExpImpProperties* props, ATL.CString* strVersion)
     {
-        cgt((ATL.ao*)((byte*)props + 4), strVersion);
+        CString_Assign((ATL.CString*)((byte*)props + 4), strVersion);
     }
 
-    internal static unsafe ATL.ao* AutoRipFileProperties_getName(CXMLExpImpProperties* props)
+    internal static unsafe ATL.CString* AutoRipFileProperties_getName(CXMLExpImpProperties* props)
     {
-        var pa = (ATL.ao*)((byte*)props + 8);
+        var pa = (ATL.CString*)((byte*)props + 8);
         return pa;
     }
 
-    internal static unsafe void AutoRipFileProperties_setName(CXMLExpImpProperties* props, ATL.ao* strName)
+    internal static unsafe void AutoRipFileProperties_setName(CXMLExpImpProperties* props, ATL.CString* strName)
     {
-        cgt((ATL.ao*)((byte*)props + 8), strName);
+        CString_Assign((ATL.CString*)((byte*)props + 8), strName);
     }
 
-    internal static unsafe ATL.ao* AutoRipFileProperties_getCreatedBy(CXMLExpImpProperties* props)
+    internal static unsafe ATL.CString* AutoRipFileProperties_getCreatedBy(CXMLExpImpProperties* props)
     {
-        var pa = (ATL.ao*)((byte*)props + 12);
+        var pa = (ATL.CString*)((byte*)props + 12);
         return pa;
     }
 
-    internal static unsafe void AutoRipFileProperties_setCreatedBy(CXMLExpImpProperties* props, ATL.ao* strCreatedBy)
+    internal static unsafe void AutoRipFileProperties_setCreatedBy(CXMLExpImpProperties* props, ATL.CString* strCreatedBy)
     {
-        cgt((ATL.ao*)((byte*)props + 12), strCreatedBy);
+        CString_Assign((ATL.CString*)((byte*)props + 12), strCreatedBy);
     }
 
-    internal static unsafe ATL.ao* AutoRipFileProperties_getContentType(CXMLExpImpProperties* props)
+    internal static unsafe ATL.CString* AutoRipFileProperties_getContentType(CXMLExpImpProperties* props)
     {
-        var pa = (ATL.ao*)((byte*)props + 16);
+        var pa = (ATL.CString*)((byte*)props + 16);
         return pa;
     }
 
-    internal static unsafe void AutoRipFileProperties_setContentType(CXMLExpImpProperties* props, ATL.ao* strContentType)
+    internal static unsafe void AutoRipFileProperties_setContentType(CXMLExpImpProperties* props, ATL.CString* strContentType)
     {
-        cgt((ATL.ao*)((byte*)props + 16), strContentType);
+        CString_Assign((ATL.CString*)((byte*)props + 16), strContentType);
     }
 
-    internal static unsafe ATL.ao* AutoRipFileProperties_getShortDescription(CXMLExpImpProperties* props)
+    internal static unsafe ATL.CString* AutoRipFileProperties_getShortDescription(CXMLExpImpProperties* props)
     {
-        var pa = (ATL.ao*)((byte*)props + 20);
+        var pa = (ATL.CString*)((byte*)props + 20);
         return pa;
     }
 
-    internal static unsafe void AutoRipFileProperties_setShortDescription(CXMLExpImpProperties* props, ATL.ao* strShortDescription)
+    internal static unsafe void AutoRipFileProperties_setShortDescription(CXMLExpImpProperties* props, ATL.CString* strShortDescription)
     {
-        cgt((ATL.ao*)((byte*)props + 20), strShortDescription);
+        CString_Assign((ATL.CString*)((byte*)props + 20), strShortDescription);
     }
 
     internal static unsafe void MusicFinderTab_RevertEntryByStationPlaylist(CMusicFinderTab* obj)
@@ -67,10 +67,10 @@ partial class Module1
         switch (eTypeOfLastSearch)
         {
         case 1:
-            bat(obj, (ATL.ao*)((byte*)obj + 12), *((byte*)obj + 20) != 0);
+            MusicFinderTab_SearchByStation(obj, (ATL.CString*)((byte*)obj + 12), *((byte*)obj + 20) != 0);
             break;
         case 2:
-            bau(obj, (ATL.ao*)((byte*)obj + 12));
+            MusicFinderTab_SearchByPlaylist(obj, (ATL.CString*)((byte*)obj + 12));
             break;
         }
     }
@@ -83,20 +83,20 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe Wishlist.WishesAndSearchBusinessLogicBase GetBussinessLogic(aw* ptr) { return (Wishlist.WishesAndSearchBusinessLogicBase)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
+    internal static unsafe Wishlist.WishesAndSearchBusinessLogicBase GetBussinessLogic(WishesBussinessLogicRoot* ptr) { return (Wishlist.WishesAndSearchBusinessLogicBase)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
 
     [SecuritySafeCritical]
-    internal static unsafe Wishlist.WishesAndSearchBusinessLogicBase DereferenceBussinessLogic(aw* ptr) { return (Wishlist.WishesAndSearchBusinessLogicBase)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
+    internal static unsafe Wishlist.WishesAndSearchBusinessLogicBase DereferenceBussinessLogic(WishesBussinessLogicRoot* ptr) { return (Wishlist.WishesAndSearchBusinessLogicBase)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe aw* SetBussinessLogic(aw* ptr, Wishlist.WishesAndSearchBusinessLogicBase bl) { GCHandle handle = (GCHandle)(new IntPtr(*(int*)ptr)); handle.Target = bl; return ptr; }
+    internal static unsafe WishesBussinessLogicRoot* SetBussinessLogic(WishesBussinessLogicRoot* ptr, Wishlist.WishesAndSearchBusinessLogicBase bl) { GCHandle handle = (GCHandle)(new IntPtr(*(int*)ptr)); handle.Target = bl; return ptr; }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeBussinessLogic(aw* ptr) { ((GCHandle)(new IntPtr(*(int*)ptr))).Free(); *(int*)ptr = 0; }
+    internal static unsafe void FreeBussinessLogic(WishesBussinessLogicRoot* ptr) { ((GCHandle)(new IntPtr(*(int*)ptr))).Free(); *(int*)ptr = 0; }
 
-    internal static unsafe void W2AConversion_Release(ATL.az* self)
+    internal static unsafe void W2AConversion_Release(ATL.CW2A* self)
     {
         sbyte* buffer = *(sbyte**)self;
         if (buffer != (sbyte*)((byte*)self + 4))
@@ -105,7 +105,7 @@ partial class Module1
         }
     }
 
-    internal static unsafe void W2AConversion_Init(ATL.az* self, char* psz, uint nConvertCodePage)
+    internal static unsafe void W2AConversion_Init(ATL.CW2A* self, char* psz, uint nConvertCodePage)
     {
         if (psz == null)
         {
@@ -223,7 +223,7 @@ partial class Module1
         {
             if (uint.MaxValue / _Sz < _Count)
             {
-                cgp();
+                ThrowBadArrayNewLength();
             }
 
             uint size = _Count * _Sz;
@@ -232,7 +232,7 @@ partial class Module1
                 uint blockSize = size + 35u;
                 if (blockSize <= size)
                 {
-                    cgp();
+                    ThrowBadArrayNewLength();
                 }
                 void* raw = @new(blockSize);
                 if (raw == null)
@@ -274,7 +274,7 @@ partial class Module1
         }
     }
 
-    internal static unsafe uint ConvertToXmlValue(au* self, char* value, sbyte** pXMLValue)
+    internal static unsafe uint ConvertToXmlValue(XmlValueConverter* self, char* value, sbyte** pXMLValue)
     {
         uint error = 0u;
         char* end = value;
@@ -284,7 +284,7 @@ partial class Module1
         }
         uint size = (uint)((end - value) * 2 + 1);
 
-        *pXMLValue = (sbyte*)cgw(size);
+        *pXMLValue = (sbyte*)xmlMalloc(size);
         size = (uint)WideCharToMultiByte(65001u, 0u, value, -1, *pXMLValue, (int)size, null, null);
         if (size == 0u)
         {
@@ -292,10 +292,10 @@ partial class Module1
             if (error == 122u) // ERROR_INSUFFICIENT_BUFFER
             {
                 error = 0u;
-                cgv(*pXMLValue);
+                xmlFree(*pXMLValue);
                 *pXMLValue = null;
                 size = (uint)WideCharToMultiByte(65001u, 0u, value, -1, *pXMLValue, 0, null, null);
-                *pXMLValue = (sbyte*)cgw(size);
+                *pXMLValue = (sbyte*)xmlMalloc(size);
                 size = (uint)WideCharToMultiByte(65001u, 0u, value, -1, *pXMLValue, (int)size, null, null);
                 if (size == 0u)
                 {
@@ -306,7 +306,7 @@ partial class Module1
         return error;
     }
 
-    internal static unsafe uint ConvertFromXmlValue(au* self, byte* xmlValue, char** value)
+    internal static unsafe uint ConvertFromXmlValue(XmlValueConverter* self, byte* xmlValue, char** value)
     {
         uint error = 0u;
         byte* end = xmlValue;
@@ -316,7 +316,7 @@ partial class Module1
         }
         uint length = (uint)(end - xmlValue + 1);
 
-        *value = (char*)cgw(length <= 2147483647u ? length * 2u : uint.MaxValue);
+        *value = (char*)xmlMalloc(length <= 2147483647u ? length * 2u : uint.MaxValue);
         length = (uint)MultiByteToWideChar(65001u, 0u, (sbyte*)xmlValue, -1, *value, (int)length);
         if (length == 0u)
         {
@@ -324,10 +324,10 @@ partial class Module1
             if (error == 122u) // ERROR_INSUFFICIENT_BUFFER
             {
                 error = 0u;
-                cgv(*value);
+                xmlFree(*value);
                 *value = null;
                 length = (uint)MultiByteToWideChar(65001u, 0u, (sbyte*)xmlValue, -1, *value, 0);
-                *value = (char*)cgw(length <= 2147483647u ? length * 2u : uint.MaxValue);
+                *value = (char*)xmlMalloc(length <= 2147483647u ? length * 2u : uint.MaxValue);
                 length = (uint)MultiByteToWideChar(65001u, 0u, (sbyte*)xmlValue, -1, *value, (int)length);
                 if (length == 0u)
                 {
@@ -338,7 +338,7 @@ partial class Module1
         return error;
     }
 
-    internal static unsafe void A2WConversion_Release(ATL.dx* self)
+    internal static unsafe void A2WConversion_Release(ATL.CA2W* self)
     {
         char* buffer = *(char**)self;
         if (buffer != (char*)((byte*)self + 4))
@@ -347,7 +347,7 @@ partial class Module1
         }
     }
 
-    internal static unsafe void A2WConversion_Init(ATL.dx* self, sbyte* psz, uint nCodePage)
+    internal static unsafe void A2WConversion_Init(ATL.CA2W* self, sbyte* psz, uint nCodePage)
     {
         if (psz == null)
         {
@@ -442,13 +442,13 @@ partial class Module1
         delete(p);
     }
 
-    internal static unsafe void Stream_Destroy(std.er* self)
+    internal static unsafe void Stream_Destroy(std.basic_ostringstream* self)
     {
-        bfi((std.er*)((byte*)self + 104));
-        cik((std.ey*)((byte*)self + 104));
+        OStringStream_Destroy((std.basic_ostringstream*)((byte*)self + 104));
+        Ios_Destroy((std.basic_ios*)((byte*)self + 104));
     }
 
-    internal static unsafe std.ax* WString_Assign(std.ax* self, char* _Ptr)
+    internal static unsafe std.wstring* WString_Assign(std.wstring* self, char* _Ptr)
     {
         uint length;
         if (*_Ptr == 0)
@@ -464,10 +464,10 @@ partial class Module1
             }
             length = (uint)(end - _Ptr);
         }
-        return bbr(self, _Ptr, length);
+        return WString_Assign(self, _Ptr, length);
     }
 
-    internal static unsafe std.eo* String_Begin(std.cp* self, std.eo* result)
+    internal static unsafe std.string_iterator* String_Begin(std.basic_string* self, std.string_iterator* result)
     {
         sbyte* data;
         if (16u <= *(uint*)((byte*)self + 20))
@@ -482,22 +482,22 @@ partial class Module1
         return result;
     }
 
-    internal static unsafe void StringBuffer_Tidy(std.es* self)
+    internal static unsafe void StringBuffer_Tidy(std.basic_stringbuf* self)
     {
-        std.ew* buffer = (std.ew*)self;
+        std.basic_streambuf* buffer = (std.basic_streambuf*)self;
         if ((*(int*)((byte*)self + 60) & 1) != 0)
         {
-            sbyte* end = cii(buffer) != null ? chz(buffer) : cib(buffer);
-            uint size = (uint)(end - cid(buffer));
-            bci((void*)cid(buffer), size, 1u);
+            sbyte* end = Streambuf_pptr(buffer) != null ? Streambuf_epptr(buffer) : Streambuf_egptr(buffer);
+            uint size = (uint)(end - Streambuf_eback(buffer));
+            Deallocate((void*)Streambuf_eback(buffer), size, 1u);
         }
-        cia(buffer, null, null, null);
-        chy(buffer, null, null);
+        Streambuf_setg(buffer, null, null, null);
+        Streambuf_setp(buffer, null, null);
         *(int*)((byte*)self + 56) = 0;
         *(int*)((byte*)self + 60) &= -2;
     }
 
-    internal static unsafe int StringBuffer_GetState(std.es* self, int _Mode)
+    internal static unsafe int StringBuffer_GetState(std.basic_stringbuf* self, int _Mode)
     {
         int state = 0;
         if ((_Mode & 1) == 0)
@@ -519,7 +519,7 @@ partial class Module1
         return state;
     }
 
-    internal static unsafe void String_MoveFrom(std.cp* self, std.cp* _Right)
+    internal static unsafe void String_MoveFrom(std.basic_string* self, std.basic_string* _Right)
     {
         if (*(uint*)((byte*)_Right + 20) < 16u)
         {
@@ -539,46 +539,46 @@ partial class Module1
         }
         *(int*)((byte*)self + 16) = *(int*)((byte*)_Right + 16);
         *(int*)((byte*)self + 20) = *(int*)((byte*)_Right + 20);
-        bcc(_Right, false, 0u);
+        String_Tidy(_Right, false, 0u);
     }
 
-    internal static unsafe std.cp* String_Assign(std.cp* self, std.cp* _Right)
+    internal static unsafe std.basic_string* String_Assign(std.basic_string* self, std.basic_string* _Right)
     {
         if (self != _Right)
         {
-            bby(self, _Right, 0u, oc);
+            String_Assign(self, _Right, 0u, StringNpos);
         }
         return self;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe IManagedRadioBussinessLogic GetBussinessLogic(fd* ptr) { return (IManagedRadioBussinessLogic)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
+    internal static unsafe IManagedRadioBussinessLogic GetBussinessLogic(ManagedRadioBussinessLogicRoot* ptr) { return (IManagedRadioBussinessLogic)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe fd* SetBussinessLogic(fd* ptr, IManagedRadioBussinessLogic bl) { GCHandle handle = (GCHandle)(new IntPtr(*(int*)ptr)); handle.Target = bl; return ptr; }
+    internal static unsafe ManagedRadioBussinessLogicRoot* SetBussinessLogic(ManagedRadioBussinessLogicRoot* ptr, IManagedRadioBussinessLogic bl) { GCHandle handle = (GCHandle)(new IntPtr(*(int*)ptr)); handle.Target = bl; return ptr; }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeBussinessLogic(fd* ptr) { ((GCHandle)(new IntPtr(*(int*)ptr))).Free(); *(int*)ptr = 0; }
+    internal static unsafe void FreeBussinessLogic(ManagedRadioBussinessLogicRoot* ptr) { ((GCHandle)(new IntPtr(*(int*)ptr))).Free(); *(int*)ptr = 0; }
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static unsafe fd* CreateBussinessLogic(fd* ptr) { *(int*)ptr = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToPointer(); return ptr; }
+    internal static unsafe ManagedRadioBussinessLogicRoot* CreateBussinessLogic(ManagedRadioBussinessLogicRoot* ptr) { *(int*)ptr = (int)GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToPointer(); return ptr; }
 
-    internal static unsafe void StringVector_Tidy(std.fe* self)
+    internal static unsafe void StringVector_Tidy(std.vector* self)
     {
         if (*(int*)self != 0)
         {
-            ATL.ao* first = *(ATL.ao**)self;
-            ATL.ao* last = *(ATL.ao**)((byte*)self + 4);
-            for (ATL.ao* item = first; item != last; item = (ATL.ao*)((byte*)item + 4))
+            ATL.CString* first = *(ATL.CString**)self;
+            ATL.CString* last = *(ATL.CString**)((byte*)self + 4);
+            for (ATL.CString* item = first; item != last; item = (ATL.CString*)((byte*)item + 4))
             {
-                cgu(item);
+                CString_Destroy(item);
             }
 
             uint capacity = (uint)((*(int*)((byte*)self + 8) - *(int*)self) >> 2);
-            bci((void*)first, capacity, 4u);
+            Deallocate((void*)first, capacity, 4u);
             *(int*)self = 0;
             *(int*)((byte*)self + 4) = 0;
             *(int*)((byte*)self + 8) = 0;
@@ -587,59 +587,59 @@ partial class Module1
 
     internal static unsafe void FormatString_Destroy(CFormatString* self)
     {
-        cgu((ATL.ao*)self);
+        CString_Destroy((ATL.CString*)self);
     }
 
     [SecuritySafeCritical]
-    internal static unsafe IManagedRadioBussinessLogic DereferenceBussinessLogic(fd* ptr) { return (IManagedRadioBussinessLogic)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
+    internal static unsafe IManagedRadioBussinessLogic DereferenceBussinessLogic(ManagedRadioBussinessLogicRoot* ptr) { return (IManagedRadioBussinessLogic)((GCHandle)(new IntPtr(*(int*)ptr))).Target; }
 
     internal static unsafe CRuntimeClass* DlgStation_GetBaseClass()
     {
-        return ckl();
+        return CPropertyPage_GetThisClass();
     }
 
     internal static unsafe void DlgStation_DoDataExchange(CDlgStation* self, CDataExchange* pDX)
     {
         DDX_Control(pDX, 2094, (CWnd*)((byte*)self + 168));
         DDX_Control(pDX, 5050, (CWnd*)((byte*)self + 336));
-        DDX_Text(pDX, 5053, (ATL.ao*)((byte*)self + 464));
+        DDX_Text(pDX, 5053, (ATL.CString*)((byte*)self + 464));
         DDX_Text(pDX, 5054, (int*)((byte*)self + 472));
-        DDX_Text(pDX, 5048, (ATL.ao*)((byte*)self + 476));
-        DDX_Text(pDX, 5051, (ATL.ao*)((byte*)self + 468));
+        DDX_Text(pDX, 5048, (ATL.CString*)((byte*)self + 476));
+        DDX_Text(pDX, 5051, (ATL.CString*)((byte*)self + 468));
     }
 
     internal static unsafe AFX_MSGMAP* DlgStation_GetMessageMap(CDlgStation* self)
     {
-        return bgy();
+        return DlgStation_GetThisMessageMap();
     }
 
     internal static unsafe void DlgStation_SetStation(CDlgStation* self, CShoutcastItem* psh)
     {
         if (psh != null)
         {
-            cgt((ATL.ao*)((byte*)self + 464), (ATL.ao*)psh);
+            CString_Assign((ATL.CString*)((byte*)self + 464), (ATL.CString*)psh);
             *(int*)((byte*)self + 472) = *(int*)((byte*)psh + 4);
-            cjp((CWnd*)self, 0);
+            CWnd_UpdateData((CWnd*)self, 0);
         }
     }
 
     internal static unsafe void DlgStation_UpdateControls(CDlgStation* self)
     {
-        che((ATL.ay*)((byte*)self + 468));
+        CSimpleString_Empty((ATL.CSimpleString*)((byte*)self + 468));
         HWND__* combo = *(HWND__**)((byte*)self + 168 + 32);
         if (SendMessageW(combo, 327u, 0u, 0) == -1) // CB_GETCURSEL
         {
-            cjl((ATL.ao*)((byte*)self + 468), 5056u);
+            CString_LoadString((ATL.CString*)((byte*)self + 468), 5056u);
         }
         if (*(int*)((byte*)self + 480) == 0)
         {
-            cjk(cjj((CWnd*)self, 1), 0);
+            CWnd_EnableWindow(CWnd_GetDlgItem((CWnd*)self, 1), 0);
         }
         else
         {
-            cjk(cjj((CWnd*)self, 1), 1);
+            CWnd_EnableWindow(CWnd_GetDlgItem((CWnd*)self, 1), 1);
         }
-        cjp((CWnd*)self, 0);
+        CWnd_UpdateData((CWnd*)self, 0);
     }
 
     internal static unsafe void DlgStation_OnControlChanged(CDlgStation* self)
@@ -652,10 +652,10 @@ partial class Module1
         DlgStation_UpdateControls(self);
     }
 
-    internal static unsafe void Stream_Destroy(std.ft* self)
+    internal static unsafe void Stream_Destroy(std.basic_stringstream* self)
     {
-        bhy((std.ft*)((byte*)self + 80));
-        cik((std.ey*)((byte*)self + 80));
+        StringStream_Destroy((std.basic_stringstream*)((byte*)self + 80));
+        Ios_Destroy((std.basic_ios*)((byte*)self + 80));
     }
 
     internal static unsafe void delete(void* ptr, void* place)
@@ -712,13 +712,13 @@ partial class Module1
     internal static unsafe CRadioPlaylistImpl* RadioPlaylistImpl_Construct(CRadioPlaylistImpl* self, CDecoderManager* dm)
     {
         *(CDecoderManager**)self = dm;
-        cgd((ATL.ao*)((byte*)self + 4));
+        CString_Construct((ATL.CString*)((byte*)self + 4));
         return self;
     }
 
     internal static unsafe void RipPage_OnSize(CRipPage* self, int cx, int cy)
     {
-        cnm((CWnd*)self);
+        CWnd_Default((CWnd*)self);
         HWND__* hwnd = *(HWND__**)((byte*)self + 32);
         InvalidateRect(hwnd, null, 0);
         UpdateWindow(hwnd);
@@ -726,45 +726,45 @@ partial class Module1
 
     internal static unsafe CRuntimeClass* RipPage_GetBaseClass()
     {
-        return ckl();
+        return CPropertyPage_GetThisClass();
     }
 
     internal static unsafe AFX_MSGMAP* RipPage_GetMessageMap(CRipPage* self)
     {
-        return bkd();
+        return RipPage_GetThisMessageMap();
     }
 
     internal static unsafe void RipPage_Shutdown(CRipPage* self)
     {
-        cmz();
-        cmy((CWnd*)self);
-        GetDataModel((gl*)((byte*)self + 188)).RippingButtonState = EnumRippingButtonState.Start;
+        StopAllRipping();
+        RipPage_KillTimers((CWnd*)self);
+        GetDataModel((RadioDataModelRoot*)((byte*)self + 188)).RippingButtonState = EnumRippingButtonState.Start;
 
         IRSConfigListener* listener = self != null ? (IRSConfigListener*)((byte*)self + 168) : null;
-        cmx(listener);
-        cmw(listener);
-        cmv(listener);
+        RemoveHistoryConfigListener(listener);
+        RemoveSpyConfigListener(listener);
+        RemovePanelConfigListener(listener);
 
-        bji(*(int*)((byte*)self + 176));
-        bkh(self);
-        cmu();
+        CloseConfigSection(*(int*)((byte*)self + 176));
+        PropertyPage_OnDestroy(self);
+        ReleaseRadioPlaylist();
     }
 
     internal static unsafe void RipPage_SetMute(CRipPage* self, [MarshalAs(UnmanagedType.U1)] bool muted)
     {
         int volume = muted ? 0 : *(int*)((byte*)self + 200);
-        cmk((CDecoderManager*)((byte*)self + 204), volume);
+        DecoderManager_SetVolume((CDecoderManager*)((byte*)self + 204), volume);
     }
 
     internal static unsafe void RipPage_SetVolume(CRipPage* self, int iNewVol)
     {
         *(int*)((byte*)self + 200) = iNewVol;
-        cmk((CDecoderManager*)((byte*)self + 204), *(int*)((byte*)self + 200));
+        DecoderManager_SetVolume((CDecoderManager*)((byte*)self + 204), *(int*)((byte*)self + 200));
     }
 
     internal static unsafe int RipPage_OnEraseBackground(CRipPage* self, CDC* pDC)
     {
-        return cnm((CWnd*)self);
+        return CWnd_Default((CWnd*)self);
     }
 
     internal static unsafe int RipPage_OnPlayBuffer(CRipPage* self, uint wParam, int lParam)
@@ -772,11 +772,11 @@ partial class Module1
         MP3_BUFFER* buffer = (MP3_BUFFER*)wParam;
         if (*((byte*)self + 180) == 0)
         {
-            cmp((CDecoderManager*)((byte*)self + 204), buffer);
+            DecoderManager_PlayBuffer((CDecoderManager*)((byte*)self + 204), buffer);
         }
         if (buffer != null)
         {
-            bjb(buffer);
+            MP3Buffer_Destroy(buffer);
             delete(buffer, 40u);
         }
         return 0;
@@ -785,56 +785,56 @@ partial class Module1
     internal static unsafe void RipPage_SetPause(CRipPage* self, [MarshalAs(UnmanagedType.U1)] bool pause)
     {
         *(bool*)((byte*)self + 180) = pause;
-        cmo((CDecoderManager*)((byte*)self + 204), *((byte*)self + 180) != 0);
+        DecoderManager_SetPause((CDecoderManager*)((byte*)self + 204), *((byte*)self + 180) != 0);
     }
 
     internal static unsafe void RipPage_StopDecoder(CRipPage* self)
     {
-        cmn((CDecoderManager*)((byte*)self + 204));
+        DecoderManager_Stop((CDecoderManager*)((byte*)self + 204));
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeGCHandleIntPtr(gk* ptr)
+    internal static unsafe void FreeGCHandleIntPtr(IntPtrRoot* ptr)
     {
         ((GCHandle)(new IntPtr(*(int*)ptr))).Free();
         *(int*)ptr = 0;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe IRadioDataModel GetDataModel(gl* ptr)
+    internal static unsafe IRadioDataModel GetDataModel(RadioDataModelRoot* ptr)
     {
         return (IRadioDataModel)((GCHandle)(new IntPtr(*(int*)ptr))).Target;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeDataModel(gl* ptr)
+    internal static unsafe void FreeDataModel(RadioDataModelRoot* ptr)
     {
         ((GCHandle)(new IntPtr(*(int*)ptr))).Free();
         *(int*)ptr = 0;
     }
 
-    internal static unsafe std.ax* WString_Assign(std.ax* self, std.ax* _Right)
+    internal static unsafe std.wstring* WString_Assign(std.wstring* self, std.wstring* _Right)
     {
         if (self != _Right)
         {
-            bbr(self, _Right, 0u, tr);
+            WString_Assign(self, _Right, 0u, WStringNpos);
         }
         return self;
     }
 
     internal static unsafe void ConverterFileProperties_Destroy(ConverterDefs.ConverterFileProperties* self)
     {
-        cgu((ATL.ao*)self);
+        CString_Destroy((ATL.CString*)self);
     }
 
-    internal static unsafe void SharedPtr_Release(boost.at* self)
+    internal static unsafe void SharedPtr_Release(boost.shared_ptr* self)
     {
         boost.detail.shared_count* count = (boost.detail.shared_count*)((byte*)self + 4);
         if (*(int*)count != 0)
         {
-            bce(*(int*)count);
+            SharedCount_Release(*(int*)count);
         }
     }
 
@@ -853,26 +853,26 @@ partial class Module1
         }
     }
 
-    internal static unsafe void List_FreeHead(std.ba* self)
+    internal static unsafe void List_FreeHead(std.list* self)
     {
-        std.bc* head = *(std.bc**)self;
-        bci((void*)head, 1u, 12u);
+        std.list_node* head = *(std.list_node**)self;
+        Deallocate((void*)head, 1u, 12u);
     }
 
-    internal static unsafe void List_FreeNode(std.ba* self, std.bc* _Pnode)
+    internal static unsafe void List_FreeNode(std.list* self, std.list_node* _Pnode)
     {
-        cgu((ATL.ao*)((byte*)_Pnode + 8));
-        bci((void*)_Pnode, 1u, 12u);
+        CString_Destroy((ATL.CString*)((byte*)_Pnode + 8));
+        Deallocate((void*)_Pnode, 1u, 12u);
     }
 
     internal static unsafe void RipperDllApp_Destroy(CRipperDllApp* app)
     {
-        cnp((CWinApp*)app);
+        CWinApp_Destroy((CWinApp*)app);
     }
 
     internal static unsafe int RipperDllApp_ProcessWndProcException(CRipperDllApp* app, CException* exception, tagMSG* pMsg)
     {
-        return cno(exception, pMsg);
+        return CWinApp_ProcessWndProcException(exception, pMsg);
     }
 
     internal static unsafe uint WinApp_GetInterval(CWinApp* app)

@@ -25,18 +25,18 @@ public class WishlistTormeraComponent : ManagedInterfaces.ITormeraComponent, Man
         CommonTormeraComponent.InitializeComponent(tormeraInterfaces.getTormeraSettings());
         wishesTabBusinessLogic = tormeraInterfaces.getWishesTabBusinessLogic();
         m_pMusicFinderTab = RipperExpFn.CMusicFinderTab_Create();
-        Module1.SetBussinessLogic((aw*)((byte*)m_pMusicFinderTab + 8), wishesTabBusinessLogic);
+        Module1.SetBussinessLogic((WishesBussinessLogicRoot*)((byte*)m_pMusicFinderTab + 8), wishesTabBusinessLogic);
     }
 
     public override unsafe void close()
     {
-        Module1.FreeBussinessLogic((aw*)((byte*)m_pMusicFinderTab + 8));
+        Module1.FreeBussinessLogic((WishesBussinessLogicRoot*)((byte*)m_pMusicFinderTab + 8));
         CommonTormeraComponent.UninitializeComponent();
     }
 
     public override unsafe void setAudioCore(IntPtr audioCore)
     {
-        Module1.chl((IAudioCore*)(void*)audioCore);
+        Module1.SetAudioCore((IAudioCore*)(void*)audioCore);
     }
 
     public override void getInterfaces(ManagedInterfaces.InterfacesCollector collector)

@@ -133,8 +133,8 @@ namespace AutoRip
                 pTormeraManager = RipperExpFn.ITormeraManager_Instance();
                 m_pRipperDlg = RipperExpFn.CRipPage_Create(_dataModel);
                 pRipContext = RipperExpFn.CRippingThreadContextImpl_Create();
-                Module1.bnl(Module1.bnn((gw*)((nint)pRipContext + 8)), bsLogic);
-                Module1.bnp(Module1.bnr((gx*)((nint)pRipContext + 4)), new RippingContextConfig());
+                Module1.SetBussinessLogic(Module1.CreateBussinessLogic((RadioBussinessLogicRoot*)((nint)pRipContext + 8)), bsLogic);
+                Module1.SetRippingContextConfig(Module1.CreateRippingContextConfig((RippingContextConfigRoot*)((nint)pRipContext + 4)), new RippingContextConfig());
                 bsLogic.ManagedRadioBussinessLogic = this;
                 bsLogic.RipManager = new RipManagerWrapper(pTormeraManager, (IRippingThreadContext*)pRipContext, bsLogic);
             }
@@ -231,8 +231,8 @@ namespace AutoRip
             public virtual unsafe void OnTormeraIsClosing()
             {
                 StopAllRipping();
-                Module1.bnm((gw*)((nint)pRipContext + 8));
-                Module1.bnq((gx*)((nint)pRipContext + 4));
+                Module1.FreeBussinessLogic((RadioBussinessLogicRoot*)((nint)pRipContext + 8));
+                Module1.FreeRippingContextConfig((RippingContextConfigRoot*)((nint)pRipContext + 4));
             }
 
             #endregion

@@ -28,8 +28,8 @@ namespace AutoRip
         {
             if (m_pInfo == null)
                 return;
-            Module1.cgu(&m_pInfo->m_strUID);
-            Module1.cgu(&m_pInfo->m_strRecordingJobComment);
+            Module1.CString_Destroy(&m_pInfo->m_strUID);
+            Module1.CString_Destroy(&m_pInfo->m_strRecordingJobComment);
             Module1.delete(m_pInfo, (uint)sizeof(CServerInfo));
             m_pInfo = null;
         }
@@ -48,7 +48,7 @@ namespace AutoRip
             CServerInfo* result = (CServerInfo*)Module1.@new((uint)sizeof(CServerInfo));
             fixed (char* uid = streamItem.StreamUID)
             {
-                Module1.cgt(&result->m_strUID, uid);
+                Module1.CString_Assign(&result->m_strUID, uid);
             }
             return result;
         }
@@ -61,12 +61,12 @@ namespace AutoRip
         protected static unsafe void ManagedBaseEvent_to_UnmanagedBaseEvent(ManagedTrackEndBase_Event e, BroadcastTrackEvent_Base* @out)
         {
             string[] texts = { e.streamId, e.songId, e.quality, e.medialoadItemId, e.medialoadItemWishlistUid, e.artist, e.title, e.position.characteristicSequence };
-            ATL.ao*[] fields = { &@out->StreamId, &@out->SongId, &@out->Quality, &@out->MedialoadItemId, &@out->MedialoadItemWishlistUid, &@out->Tags.Artist, &@out->Tags.Title, &@out->Position.CharacteristicSequence };
+            ATL.CString*[] fields = { &@out->StreamId, &@out->SongId, &@out->Quality, &@out->MedialoadItemId, &@out->MedialoadItemWishlistUid, &@out->Tags.Artist, &@out->Tags.Title, &@out->Position.CharacteristicSequence };
             for (int i = 0; i < texts.Length; i++)
             {
                 fixed (char* text = texts[i] ?? string.Empty)
                 {
-                    Module1.cgt(fields[i], text);
+                    Module1.CString_Assign(fields[i], text);
                 }
             }
             @out->Position.Bytes = e.position.sequenceOffset;
