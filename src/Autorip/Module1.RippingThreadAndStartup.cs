@@ -22,8 +22,7 @@ internal partial class Module1
         CString_Assign((ATL.CString*)targetTags, (ATL.CString*)sourceTags);
         CString_Assign((ATL.CString*)((nint)targetTags + 4), (ATL.CString*)((nint)sourceTags + 4));
         CopyTrackPosition((BroadcastTrackPosition*)((nint)target + 32), (BroadcastTrackPosition*)((nint)source + 32));
-        BroadcastTrackEvent_Base* result = target;
-        return result;
+        return target;
     }
     internal static unsafe BroadcastTrackPosition* CopyTrackPosition(BroadcastTrackPosition* target, BroadcastTrackPosition* source)
     {
@@ -34,8 +33,7 @@ internal partial class Module1
         target->Samples = source->Samples;
         target->Frame = source->Frame;
         target->dwFlags = source->dwFlags;
-        BroadcastTrackPosition* result = target;
-        return result;
+        return target;
     }
     internal static unsafe void RippingThread_OnTrackBeginFingerprint(CRippingThread* thread, BroadcastTrackBegin_Fingerprint_Event* beginEvent)
     {
@@ -234,34 +232,26 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool RippingThread2_AlwaysTrue(CRippingThread2* thread)
     {
-        var result = true;
-        return result;
+        return true;
     }
     internal static unsafe void RippingThread2_Empty(CRippingThread2* thread)
     {
     }
     internal static unsafe CRuntimeClass* GetRuntimeClass()
     {
-        CRuntimeClass* runtimeClass;
-        runtimeClass = CWinThread_GetThisClass();
-        return runtimeClass;
+        return CWinThread_GetThisClass();
     }
     internal static unsafe int RippingThread2_AlwaysOne(CRippingThread2* thread)
     {
-        var result = 1;
-        return result;
+        return 1;
     }
     internal static unsafe int RippingThread2_ExitInstance(CRippingThread2* thread)
     {
-        int result;
-        result = CWinThread_ExitInstance((CWinThread*)thread);
-        return result;
+        return CWinThread_ExitInstance((CWinThread*)thread);
     }
     internal static unsafe AFX_MSGMAP* RippingThread2_GetMessageMap(CRippingThread2* thread)
     {
-        AFX_MSGMAP* messageMap;
-        messageMap = RippingThread2_GetThisMessageMap();
-        return messageMap;
+        return RippingThread2_GetThisMessageMap();
     }
     internal static unsafe void RippingThread2_BaseCleanup(CRippingThread2* thread)
     {
@@ -275,15 +265,11 @@ internal partial class Module1
     }
     internal static unsafe tWAVEFORMATEX* RippingThread2_GetWaveFormat(CRippingThread2* thread)
     {
-        tWAVEFORMATEX* format;
-        format = GetWaveFormat(*(Int32*)((nint)thread - 72 + 652));
-        return format;
+        return GetWaveFormat(*(Int32*)((nint)thread - 72 + 652));
     }
     internal static unsafe UInt32 RippingThread2_GetThreadId(CRippingThread2* thread)
     {
-        UInt32 threadId;
-        threadId = (UInt32)(*(int*)(((nint)thread - 72 + 48)));
-        return threadId;
+        return (UInt32)(*(int*)(((nint)thread - 72 + 48)));
     }
     internal static unsafe int RippingThread2_PostTrackEndFingerprint(CRippingThread2* thread, BroadcastTrackEnd_Fingerprint_Event* endEvent)
     {
@@ -381,9 +367,7 @@ internal partial class Module1
     [System.Security.SecuritySafeCritical]
     internal static unsafe System.Guid ToGuid(_GUID* guid)
     {
-        System.Guid result;
-        result = new System.Guid(*(uint*)guid, *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
-        return result;
+        return new System.Guid(*(uint*)guid, *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool __scrt_is_safe_for_managed_code()
@@ -401,8 +385,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool NeedsNativeInitialization()
     {
-        bool needed = (__scrt_is_managed_app() && !s_managedAppInitialized) || (__scrt_is_user_dll() && !s_userDllInitialized && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
-        return needed;
+        return (__scrt_is_managed_app() && !s_managedAppInitialized) || (__scrt_is_user_dll() && !s_userDllInitialized && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool GetInitializationFlag()

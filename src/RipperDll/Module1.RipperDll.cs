@@ -8,8 +8,7 @@ partial class Module1
 {
     internal static unsafe ATL.CString* AutoRipFileProperties_getFormatVersion(CXMLExpImpProperties* props)
     {
-        var pa = (ATL.CString*)((byte*)props + 4);
-        return pa;
+        return (ATL.CString*)((byte*)props + 4);
     }
 
     internal static unsafe void AutoRipFileProperties_setFormatVersion(CXMLExpImpProperties* props, ATL.CString* strVersion)
@@ -19,8 +18,7 @@ partial class Module1
 
     internal static unsafe ATL.CString* AutoRipFileProperties_getName(CXMLExpImpProperties* props)
     {
-        var pa = (ATL.CString*)((byte*)props + 8);
-        return pa;
+        return (ATL.CString*)((byte*)props + 8);
     }
 
     internal static unsafe void AutoRipFileProperties_setName(CXMLExpImpProperties* props, ATL.CString* strName)
@@ -30,8 +28,7 @@ partial class Module1
 
     internal static unsafe ATL.CString* AutoRipFileProperties_getCreatedBy(CXMLExpImpProperties* props)
     {
-        var pa = (ATL.CString*)((byte*)props + 12);
-        return pa;
+        return (ATL.CString*)((byte*)props + 12);
     }
 
     internal static unsafe void AutoRipFileProperties_setCreatedBy(CXMLExpImpProperties* props, ATL.CString* strCreatedBy)
@@ -41,8 +38,7 @@ partial class Module1
 
     internal static unsafe ATL.CString* AutoRipFileProperties_getContentType(CXMLExpImpProperties* props)
     {
-        var pa = (ATL.CString*)((byte*)props + 16);
-        return pa;
+        return (ATL.CString*)((byte*)props + 16);
     }
 
     internal static unsafe void AutoRipFileProperties_setContentType(CXMLExpImpProperties* props, ATL.CString* strContentType)
@@ -52,8 +48,7 @@ partial class Module1
 
     internal static unsafe ATL.CString* AutoRipFileProperties_getShortDescription(CXMLExpImpProperties* props)
     {
-        var pa = (ATL.CString*)((byte*)props + 20);
-        return pa;
+        return (ATL.CString*)((byte*)props + 20);
     }
 
     internal static unsafe void AutoRipFileProperties_setShortDescription(CXMLExpImpProperties* props, ATL.CString* strShortDescription)
@@ -78,8 +73,7 @@ partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool MusicFinderTab_EmitCriticalOperation(CMusicFinderTab* obj, CriticalOperations.EType coType)
     {
-        var result = false;
-        return result;
+        return false;
     }
 
     [SecuritySafeCritical]
@@ -212,8 +206,7 @@ partial class Module1
 
     internal static int _AfxInitManaged()
     {
-        int retVal = 0;
-        return retVal;
+        return 0;
     }
 
     internal static unsafe void* Allocate(uint _Count, uint _Sz, [MarshalAs(UnmanagedType.U1)] bool _Try_aligned_allocation)

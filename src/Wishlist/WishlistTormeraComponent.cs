@@ -45,7 +45,6 @@ public class WishlistTormeraComponent : ManagedInterfaces.ITormeraComponent, Man
 
     public override System.Threading.Tasks.Task startUp()
     {
-        Task task = wishesTabBusinessLogic.startUpAsync();
-        return task;
+        return wishesTabBusinessLogic.startUpAsync();
     }
 }

@@ -161,8 +161,7 @@ namespace AutoRip
 
             public virtual unsafe IUnmanagedDialogWrapper getRipperDlgWrapper()
             {
-                AutoRipUI.RipperDlgWrapper pRipperDlgWrapper = new AutoRipUI.RipperDlgWrapper(m_pRipperDlg);
-                return pRipperDlgWrapper;
+                return new AutoRipUI.RipperDlgWrapper(m_pRipperDlg);
             }
 
             public virtual void StopStreamWishHunting(string streamUID)
@@ -213,14 +212,12 @@ namespace AutoRip
 
             public virtual bool IsCOInit()
             {
-                bool result = _bsLogic.CriticalOperationState;
-                return result;
+                return _bsLogic.CriticalOperationState;
             }
 
             public virtual bool IsCriticalOperationActive()
             {
-                bool result = _bsLogic.IsCriticalOperationActive();
-                return result;
+                return _bsLogic.IsCriticalOperationActive();
             }
 
             public virtual void AddManualStationLocaly(ManualAddedStation st)
@@ -276,19 +273,16 @@ namespace AutoRip
         public override void getInterfaces(InterfacesCollector collector)
         {
             collector.setAutoRipper4TrackCutRealignmentManager(this);
-            return;
         }
 
         public IRadioBussinessLogic GetBussinessLogic()
         {
-            IRadioBussinessLogic result = bussinessLogic;
-            return result;
+            return bussinessLogic;
         }
 
         private void StopOperations()
         {
             bussinessLogic.ManagedRadioBussinessLogic.OnTormeraIsClosing();
-            return;
         }
         
         private AutoRipTormeraComponent()
@@ -296,7 +290,6 @@ namespace AutoRip
             bussinessLogic = null;
             radioBussinessLogic = null;
             commandLineExecutor = new RipperCommandLineExecutor();
-            return;
         }
     }
 }

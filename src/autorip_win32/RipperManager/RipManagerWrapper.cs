@@ -74,8 +74,7 @@ internal class RipManagerWrapper : AutoRip.IRipManagerWrapper, IDisposable
    */
     public virtual unsafe AutoRip.IRippingWrapper CreateRippingWrapper(AutoRip.IRTRippingItem itm)
     {
-        AutoRip.IRippingWrapper result = new AutoRip.RippingWrapper(itm, m_rippingThreadContext, _bsLogic, m_pTormeraManager);
-        return result;
+        return new AutoRip.RippingWrapper(itm, m_rippingThreadContext, _bsLogic, m_pTormeraManager);
     }
 	#endregion
 }
