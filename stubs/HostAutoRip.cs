@@ -42,7 +42,7 @@ namespace AutoRip
 
     public interface IRippingWrapper
     {
-        void StartManual(bool countinous);
+        void StartManual(bool continuous);
         void StartAutomatic();
         void StartPlayOnly();
         string StreamUID { get; }

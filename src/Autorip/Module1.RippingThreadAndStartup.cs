@@ -47,7 +47,7 @@ internal partial class Module1
         BroadcastTrackEnd_Fingerprint_Event* copy;
         bool constructed;
         UInt32 message;
-        memory = (BroadcastTrackEnd_Fingerprint_Event*)@new(104u);
+        memory = (BroadcastTrackEnd_Fingerprint_Event*)@new((uint)sizeof(BroadcastTrackEnd_Fingerprint_Event));
         constructed = false;
         try
         {
@@ -66,7 +66,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)memory, 104u);
+                delete((void*)memory, (uint)sizeof(BroadcastTrackEnd_Fingerprint_Event));
             }
         }
         CopyTrackEndFingerprintEvent(copy, endEvent);
@@ -99,7 +99,7 @@ internal partial class Module1
         BroadcastTrackEndEvent* copy;
         bool constructed;
         UInt32 message;
-        memory = (BroadcastTrackEndEvent*)@new(96u);
+        memory = (BroadcastTrackEndEvent*)@new((uint)sizeof(BroadcastTrackEndEvent));
         constructed = false;
         try
         {
@@ -118,7 +118,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)memory, 96u);
+                delete((void*)memory, (uint)sizeof(BroadcastTrackEndEvent));
             }
         }
         CopyTrackEventBase((BroadcastTrackEvent_Base*)copy, (BroadcastTrackEvent_Base*)ev);
@@ -277,7 +277,7 @@ internal partial class Module1
         BroadcastTrackEnd_Fingerprint_Event* copy;
         bool constructed;
         UInt32 message;
-        memory = (BroadcastTrackEnd_Fingerprint_Event*)@new(104u);
+        memory = (BroadcastTrackEnd_Fingerprint_Event*)@new((uint)sizeof(BroadcastTrackEnd_Fingerprint_Event));
         constructed = false;
         try
         {
@@ -296,7 +296,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)memory, 104u);
+                delete((void*)memory, (uint)sizeof(BroadcastTrackEnd_Fingerprint_Event));
             }
         }
         CopyTrackEndFingerprintEvent(copy, endEvent);

@@ -124,14 +124,14 @@ partial class Module1
         DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)self + 8)).UpdateServerStatus(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), status);
     }
 
-    internal static unsafe void RippingThreadContext_UpdateJustStartedState(CRippingThreadContextImpl* self, ATL.CString* streamUID, [MarshalAs(UnmanagedType.U1)] bool justStatrted)
+    internal static unsafe void RippingThreadContext_UpdateJustStartedState(CRippingThreadContextImpl* self, ATL.CString* streamUID, [MarshalAs(UnmanagedType.U1)] bool justStarted)
     {
-        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)self + 8)).UpdateJustStartedState(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), justStatrted);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)self + 8)).UpdateJustStartedState(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), justStarted);
     }
 
-    internal static unsafe void RippingThreadContext_UpdateDownloadedBytes(CRippingThreadContextImpl* self, ATL.CString* streamUID, uint dwnDytes)
+    internal static unsafe void RippingThreadContext_UpdateDownloadedBytes(CRippingThreadContextImpl* self, ATL.CString* streamUID, uint downloadedBytes)
     {
-        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)self + 8)).UpdateDownloadedBytes(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), (long)dwnDytes);
+        DereferenceBussinessLogic((RadioBussinessLogicRoot*)((nint)self + 8)).UpdateDownloadedBytes(new string(CSimpleString_GetString((ATL.CSimpleString*)streamUID)), (long)downloadedBytes);
     }
 
     internal static unsafe void RippingThreadContext_ReportRecordState(CRippingThreadContextImpl* self, ATL.CString* streamUid, uint ripMode, [MarshalAs(UnmanagedType.U1)] bool start)
@@ -360,37 +360,37 @@ partial class Module1
 
     internal static unsafe uint Ripper_GetStreamType(CRipperBase* self)
     {
-        return ServerInfo_GetStreamType(*(int*)((nint)self + 252));
+        return ServerInfo_GetStreamType(self->m_pServerInfo);
     }
 
     internal static unsafe int Ripper_GetRipMode(CRipperBase* self)
     {
-        return *(int*)((nint)self + 256);
+        return (int)self->m_nRipMode;
     }
 
     internal static unsafe CServerInfo* Ripper_GetServerInfo(CRipperBase* self)
     {
-        return (CServerInfo*)(*(int*)((nint)self + 252));
+        return (CServerInfo*)self->m_pServerInfo;
     }
 
     internal static unsafe int Ripper_GetRequestNumber(CRipperBase* self)
     {
-        return *(int*)((nint)self + 272);
+        return self->m_nRequestNumber;
     }
 
     internal static unsafe CRipperBase.RipperType Ripper_GetType(CRipperBase* self)
     {
-        return (CRipperBase.RipperType)(*(int*)((nint)self + 280));
+        return self->m_type;
     }
 
     internal static unsafe int Ripper_GetTracks(CRipperBase* self)
     {
-        return *(int*)((nint)self + 276);
+        return self->m_nTracks;
     }
 
     internal static unsafe void Ripper_SetThreadContext(CRipperBase* self, IRippingThreadContext* pRipperThreadContext)
     {
-        (*(int*)((nint)self + 284)) = (int)pRipperThreadContext;
+        self->m_pThreadContext = (int)pRipperThreadContext;
     }
 
     internal static unsafe int Ripper_AlwaysOne(CRipperBase* self)
@@ -405,28 +405,28 @@ partial class Module1
 
     internal static unsafe int Ripper_GetFound(CRipperBase* self)
     {
-        return *(int*)((nint)self + 352);
+        return self->m_bFound;
     }
 
     internal static unsafe void Ripper_SetFound(CRipperBase* self, int bFound)
     {
-        (*(int*)((nint)self + 352)) = bFound;
+        self->m_bFound = bFound;
     }
 
     internal static unsafe void Ripper_StartTimer(CRipperBase* self)
     {
-        if (0 == (*(int*)((nint)self + 244)))
+        if (0 == self->m_nTimerId)
         {
-            (*(int*)((nint)self + 244)) = (int)SetTimer(0, 101u, 5000u, 0);
+            self->m_nTimerId = (int)SetTimer(0, 101u, 5000u, 0);
         }
     }
 
     internal static unsafe void Ripper_StopTimer(CRipperBase* self)
     {
-        if (0 != (*(int*)((nint)self + 244)))
+        if (0 != self->m_nTimerId)
         {
-            KillTimer(0, (uint)(*(int*)((nint)self + 244)));
-            (*(int*)((nint)self + 244)) = 0;
+            KillTimer(0, (uint)self->m_nTimerId);
+            self->m_nTimerId = 0;
         }
     }
 
@@ -471,21 +471,21 @@ partial class Module1
 
     internal static unsafe void Ripper_OnTrackBeginShoutcast(CRipperBase* self, BroadcastTrackBegin_Shoutcast_Event* beginEvent)
     {
-        (*(int*)((nint)self + 532)) = (*(int*)((nint)self + 532)) + 1;
-        (*(sbyte*)((nint)self + 528)) = 1;
+        self->m_nTracksBegun++;
+        self->m_bInTrack = 1;
     }
 
     internal static unsafe int Ripper_OnTrackBeginFingerprint(CRipperBase* self, BroadcastTrackBegin_Fingerprint_Event* beginEvent)
     {
-        (*(int*)((nint)self + 532)) = (*(int*)((nint)self + 532)) + 1;
-        (*(sbyte*)((nint)self + 528)) = 1;
+        self->m_nTracksBegun++;
+        self->m_bInTrack = 1;
         return 0;
     }
 
     internal static unsafe void Ripper_OnTrackEnd(CRipperBase* self, BroadcastTrackEndEvent* endEvent)
     {
-        (*(int*)((nint)self + 536)) = (*(int*)((nint)self + 536)) + 1;
-        (*(sbyte*)((nint)self + 528)) = 0;
+        self->m_nTracksEnded++;
+        self->m_bInTrack = 0;
     }
 
     internal static unsafe void FreeAssoc(gz* map, gz.CAssoc* assoc)

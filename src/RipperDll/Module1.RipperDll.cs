@@ -770,7 +770,7 @@ partial class Module1
         if (buffer != null)
         {
             MP3Buffer_Destroy(buffer);
-            delete(buffer, 40u);
+            delete(buffer, (uint)sizeof(MP3_BUFFER));
         }
         return 0;
     }

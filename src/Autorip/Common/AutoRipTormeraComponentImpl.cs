@@ -63,16 +63,13 @@ unsafe internal class HistoryItemWithAutoRipFileProperties : AutoRip.HistoryTrac
         if (m_pFileProp == null)
             return;
         RipperExpFn.AutoRipFileProperties_Destroy(m_pFileProp);
-        RipperExpFn.delete(m_pFileProp, 208u);
+        RipperExpFn.delete(m_pFileProp, (uint)sizeof(AutoRipFileProperties));
         m_pFileProp = null;
     }
 
     public AutoRipFileProperties* extractAutoRipFileProperties()
     {
-        AutoRipFileProperties* result;
-        AutoRipFileProperties* pPtr = m_pFileProp;
-        result = pPtr;
-        return result;
+        return m_pFileProp;
     }
 
     public override void UpdateAutoRipFileDataFromPPQ(TormeraItems.RippedFileData f)
@@ -183,14 +180,12 @@ namespace AutoRip
                 HWND__* hWnd = m_pRipperDlg == null ? null : m_pRipperDlg->hWnd;
                 if (hWnd != null)
                 {
-                    uint uMsg = RipperExpFn.PlayMp3BufferMessage;
-                    HWND__* hWnd2 = m_pRipperDlg->hWnd;
-                    RipperExpFn.PostMessageW(hWnd2, uMsg, pRadioMp3Buffer, 0L);
+                    RipperExpFn.PostMessageW(hWnd, RipperExpFn.PlayMp3BufferMessage, pRadioMp3Buffer, 0L);
                 }
                 else if (pRadioMp3Buffer != null)
                 {
                     RipperExpFn.MP3_BUFFER_Destroy(pRadioMp3Buffer);
-                    RipperExpFn.delete(pRadioMp3Buffer, 40u);
+                    RipperExpFn.delete(pRadioMp3Buffer, (uint)sizeof(MP3_BUFFER));
                 }
             }
 

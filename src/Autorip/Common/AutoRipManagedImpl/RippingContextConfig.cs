@@ -22,7 +22,7 @@ namespace AutoRip
 
         /**
          * Private dispose for IDisposable implementation.
-         * @note Currrently we don't have anything to dispose.
+         * @note Currently we don't have anything to dispose.
          */
         void DisposeManagedResources()
         {

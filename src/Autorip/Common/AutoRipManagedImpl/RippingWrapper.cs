@@ -128,12 +128,11 @@ namespace AutoRip
         /**
          * Start manual stream job.
          */
-        public virtual unsafe void StartManual([MarshalAs(UnmanagedType.U1)] bool countinous)
+        public virtual unsafe void StartManual([MarshalAs(UnmanagedType.U1)] bool continuous)
         {
-            bool bIsContinousManual = true;
             int flags;
             CServerInfo* info = RTStreamItemToServerInfo(m_rippingItem.StreamItem);
-            if (countinous == bIsContinousManual)
+            if (continuous)
             {
                 flags = 32;
             }
