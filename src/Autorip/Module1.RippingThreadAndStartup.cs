@@ -66,7 +66,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)memory, (uint)sizeof(BroadcastTrackEnd_Fingerprint_Event));
+                delete(memory, (uint)sizeof(BroadcastTrackEnd_Fingerprint_Event));
             }
         }
         CopyTrackEndFingerprintEvent(copy, endEvent);
@@ -118,7 +118,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)memory, (uint)sizeof(BroadcastTrackEndEvent));
+                delete(memory, (uint)sizeof(BroadcastTrackEndEvent));
             }
         }
         CopyTrackEventBase((BroadcastTrackEvent_Base*)copy, (BroadcastTrackEvent_Base*)ev);
@@ -296,7 +296,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)memory, (uint)sizeof(BroadcastTrackEnd_Fingerprint_Event));
+                delete(memory, (uint)sizeof(BroadcastTrackEnd_Fingerprint_Event));
             }
         }
         CopyTrackEndFingerprintEvent(copy, endEvent);

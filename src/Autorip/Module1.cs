@@ -523,7 +523,7 @@ partial class Module1
             while (remaining > 0u)
             {
                 uint chunk = remaining < 16777215u ? remaining : 16777215u;
-                CArchive_Write(ar, (void*)buffer, chunk * 128u);
+                CArchive_Write(ar, buffer, chunk * 128u);
                 remaining = remaining - chunk;
                 buffer = (CCutTrack*)((nint)buffer + (int)((chunk * 128u)));
             }
@@ -536,7 +536,7 @@ partial class Module1
             {
                 uint chunk = remaining < 16777215u ? remaining : 16777215u;
                 uint byteCount = chunk * 128u;
-                if (CArchive_Read(ar, (void*)buffer, byteCount) != byteCount)
+                if (CArchive_Read(ar, buffer, byteCount) != byteCount)
                 {
                     AfxThrowArchiveException(3, null);
                 }
@@ -560,7 +560,7 @@ partial class Module1
             while (remaining > 0u)
             {
                 uint chunk = remaining < 536870911u ? remaining : 536870911u;
-                CArchive_Write(ar, (void*)buffer, chunk * 4u);
+                CArchive_Write(ar, buffer, chunk * 4u);
                 remaining = remaining - chunk;
                 buffer = (BroadcastTrackBegin_Fingerprint_Event**)((nint)buffer + (int)((chunk * 4u)));
             }
@@ -573,7 +573,7 @@ partial class Module1
             {
                 uint chunk = remaining < 536870911u ? remaining : 536870911u;
                 uint byteCount = chunk * 4u;
-                if (CArchive_Read(ar, (void*)buffer, byteCount) != byteCount)
+                if (CArchive_Read(ar, buffer, byteCount) != byteCount)
                 {
                     AfxThrowArchiveException(3, null);
                 }
@@ -611,7 +611,7 @@ partial class Module1
             uint byteCount = (uint)(((*(int*)((nint)_Right + 16)) + 1) * 2);
             if (byteCount != 0u)
             {
-                memmove((void*)self, (void*)_Right, byteCount);
+                memmove(self, _Right, byteCount);
             }
         }
         else
@@ -663,7 +663,7 @@ partial class Module1
         if (endEvent != null)
         {
             TrackEvent_Destroy((BroadcastTrackEvent_Base*)endEvent);
-            delete((void*)endEvent, (uint)sizeof(BroadcastTrackEndEvent));
+            delete(endEvent, (uint)sizeof(BroadcastTrackEndEvent));
         }
         (*(long*)((nint)self + 8)) = 0L;
     }

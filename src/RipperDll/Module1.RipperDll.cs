@@ -571,7 +571,7 @@ partial class Module1
             }
 
             uint capacity = (uint)((*(int*)((byte*)self + 8) - *(int*)self) >> 2);
-            Deallocate((void*)first, capacity, 4u);
+            Deallocate(first, capacity, 4u);
             *(int*)self = 0;
             *(int*)((byte*)self + 4) = 0;
             *(int*)((byte*)self + 8) = 0;
@@ -849,13 +849,13 @@ partial class Module1
     internal static unsafe void List_FreeHead(std.list* self)
     {
         std.list_node* head = *(std.list_node**)self;
-        Deallocate((void*)head, 1u, 12u);
+        Deallocate(head, 1u, 12u);
     }
 
     internal static unsafe void List_FreeNode(std.list* self, std.list_node* _Pnode)
     {
         CString_Destroy((ATL.CString*)((byte*)_Pnode + 8));
-        Deallocate((void*)_Pnode, 1u, 12u);
+        Deallocate(_Pnode, 1u, 12u);
     }
 
     internal static unsafe void RipperDllApp_Destroy(CRipperDllApp* app)
