@@ -86,8 +86,8 @@ internal static unsafe class RipperExpFn
     {
         var ripper = (CRipperBase*)Module1.@new((uint)sizeof(CRipperBase));
         var own = (CServerInfo*)Module1.@new((uint)sizeof(CServerInfo));
-        Module1.CString_Assign((ATL.CString*)&own->m_strUID, (ATL.CString*)&info->m_strUID);
-        Module1.CString_Assign((ATL.CString*)&own->m_strRecordingJobComment, (ATL.CString*)&info->m_strRecordingJobComment);
+        Module1.CString_Assign(&own->m_strUID, &info->m_strUID);
+        Module1.CString_Assign(&own->m_strRecordingJobComment, &info->m_strRecordingJobComment);
         own->m_streamType = info->m_streamType;
         info = own;
         ripper->m_pServerInfo = (int)info;
@@ -98,7 +98,7 @@ internal static unsafe class RipperExpFn
         RipperEngine.Rippers.Add((nint)ripper);
 
         var ctx = (CRippingThreadContextImpl*)context;
-        var uid = (ATL.CString*)&info->m_strUID;
+        var uid = &info->m_strUID;
         Module1.RippingThreadContext_OnRipperStarted(ctx, uid);
         if ((ripMode & 128u) != 0)
             Module1.RippingThreadContext_ReportPlayState(ctx, uid, true);
@@ -111,7 +111,7 @@ internal static unsafe class RipperExpFn
 
     public static void CServerInfo_SetRecordingJobComment(CServerInfo* info, ATL.CAtlString* comment)
     {
-        Module1.CString_Assign((ATL.CString*)&info->m_strRecordingJobComment, (ATL.CString*)comment);
+        Module1.CString_Assign(&info->m_strRecordingJobComment, (ATL.CString*)comment);
     }
 
     public static CRippingThreadContextImpl* CRippingThreadContextImpl_Create()
@@ -136,7 +136,7 @@ internal static unsafe class RipperExpFn
         foreach (CRipperBase* ripper in rippers)
         {
             var info = (CServerInfo*)(nint)ripper->m_pServerInfo;
-            Module1.RippingThreadContext_OnRipperStopped((CRippingThreadContextImpl*)(nint)ripper->m_pThreadContext, (ATL.CString*)&info->m_strUID, eServerStopCode.UserRequest);
+            Module1.RippingThreadContext_OnRipperStopped((CRippingThreadContextImpl*)(nint)ripper->m_pThreadContext, &info->m_strUID, eServerStopCode.UserRequest);
         }
     }
 
